@@ -1,0 +1,128 @@
+namespace SystemOptimizer.Helpers
+{
+    /// <summary>
+    /// This class determines problem level (meaning how good/bad system is)....
+    /// </summary>
+    public class ProblemLevelDeterminer
+    {
+        /// <summary>
+        /// Returns the worse of the issue grade and the size grade. This relies on ProblemLevel
+        /// values growing with severity. For example, a category with 12 issues (Level_3) and 8 MB
+        /// (Level_1) gets Level_3.
+        /// </summary>
+        public static intfs.ProblemLevel GetProblemLevel(Domain domain, int issues, long size)
+        {
+            var issueProblemLevel = GetProblemLevelForIssues(domain, issues);
+            var sizeProblemLevel = GetProblemLevelForSize(domain, size);
+            var problemLevel = issueProblemLevel;
+
+            if (sizeProblemLevel > issueProblemLevel)
+            {
+                problemLevel = sizeProblemLevel;
+            }
+
+            return problemLevel;
+        }
+
+        /// <summary>
+        /// Each bound is an inclusive upper limit. For example, with the category thresholds, 5
+        /// issues is Level_1, 6 is Level_2 and 41 is Level_5. A negative count yields 0, meaning no
+        /// level.
+        /// </summary>
+        public static intfs.ProblemLevel GetProblemLevelForIssues(Domain domain, int issues)
+        {
+            intfs.ProblemLevel problemLevel = 0;
+            var arrToChoose = (domain == Domain.ForCategory) ? _sArrIssuesCountForCategoryThreshold
+                : (domain == Domain.ForTotal) ? _sArrIssuesCountForTotalThreshold : null;
+            if (issues < 0)
+            {
+                problemLevel = 0;
+            }
+            else if (issues >= 0 && issues <= arrToChoose[0])
+            {
+                problemLevel = intfs.ProblemLevel.Level_1;
+            }
+            else if (issues > arrToChoose[0] && issues <= arrToChoose[1])
+            {
+                problemLevel = intfs.ProblemLevel.Level_2;
+            }
+            else if (issues > arrToChoose[1] && issues <= arrToChoose[2])
+            {
+                problemLevel = intfs.ProblemLevel.Level_3;
+            }
+            else if (issues > arrToChoose[2] && issues <= arrToChoose[3])
+            {
+                problemLevel = intfs.ProblemLevel.Level_4;
+            }
+            else
+            {
+                problemLevel = intfs.ProblemLevel.Level_5;
+            }
+            return problemLevel;
+        }
+
+        /// <summary>
+        /// Thresholds are in megabytes, so each one is multiplied by 1048576 before comparing. With
+        /// the category thresholds, 10 MB exactly is Level_1. Anything above 100 MB is Level_5. A
+        /// negative size yields 0.
+        /// </summary>
+        public static intfs.ProblemLevel GetProblemLevelForSize(Domain domain, long size)
+        {
+            intfs.ProblemLevel problemLevel = 0;
+            var arrToChoose = (domain == Domain.ForCategory) ? _sArrSizeForCategoryThreshold
+                : (domain == Domain.ForTotal) ? _sArrSizeForTotalThreshold : null;
+            if (size < 0)
+            {
+                problemLevel = 0;
+            }
+            else if (size <= arrToChoose[0] * _sOneMB)
+            {
+                problemLevel = intfs.ProblemLevel.Level_1;
+            }
+            else if (size > arrToChoose[0] * _sOneMB && size <= arrToChoose[1] * _sOneMB)
+            {
+                problemLevel = intfs.ProblemLevel.Level_2;
+            }
+            else if (size > arrToChoose[1] * _sOneKB && size <= arrToChoose[2] * _sOneMB)
+            {
+                problemLevel = intfs.ProblemLevel.Level_3;
+            }
+            else if (size > arrToChoose[2] * _sOneMB && size <= arrToChoose[3] * _sOneMB)
+            {
+                problemLevel = intfs.ProblemLevel.Level_4;
+            }
+            else
+            {
+                problemLevel = intfs.ProblemLevel.Level_5;
+            }
+            return problemLevel;
+        }
+
+        #region Private data members
+
+        /// <summary>
+        /// Each array holds four ascending upper bounds for Level_1 to Level_4; anything above the
+        /// last bound is Level_5. The size arrays are in megabytes. The largest product, 125 *
+        /// 1048576 = 131072000, still fits in int.
+        /// </summary>
+        private static int[] _sArrIssuesCountForCategoryThreshold = new int[] { 5, 10, 20, 40 };
+        private static int[] _sArrSizeForCategoryThreshold = new int[] { 10, 25, 50, 100 };
+        private static int[] _sArrIssuesCountForTotalThreshold = new int[] { 10, 30, 40, 50 };
+        private static int[] _sArrSizeForTotalThreshold = new int[] { 20, 50, 100, 125 };
+
+        private static readonly int _sOneKB = 1024;
+        private static readonly int _sOneMB = 1048576;
+
+        #endregion
+
+        #region Enum
+
+        public enum Domain
+        {
+            ForCategory = 1,
+            ForTotal = 2
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,17 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using SystemOptimizer.Logic.Config;
+using intfs;
+
+namespace SystemOptimizer.ViewModel.Settings
+{
+    /// <summary>
+    /// Settings view model bound to the PrivacySweeper module.
+    /// </summary>
+    public class PrivacySweeperSettingsVM : ModuleSettingsVM
+    {
+        public PrivacySweeperSettingsVM()
+            : base(ModuleType.PrivacySweeper)
+        { }
+    }
+}

@@ -1,0 +1,18 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using SystemOptimizer.Logic.Config;
+using intfs;
+
+namespace SystemOptimizer.ViewModel.Settings
+{
+    /// <summary>
+    /// Settings view model bound to the RegistryFixer module.
+    /// </summary>
+    public class RegistryFixerSettingsVM : ModuleSettingsVM
+    {
+        public RegistryFixerSettingsVM()
+            : base(ModuleType.RegistryFixer)
+        {            
+        }
+    }
+}
