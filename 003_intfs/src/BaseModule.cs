@@ -114,6 +114,10 @@ namespace intfs
 
         protected void SetStarted(bool bflag)
         {
+            lock (StartLocker)
+            {
+                _isStarted = bflag;
+            }
         }
 
         #endregion

@@ -146,7 +146,7 @@ namespace intfs
             {
                 if (ofd.EType != EObjectType.otFolder)
                 {
-                    if (param == ModuleParam.Count)
+                    if (param == ModuleParam.IssuesCount)
                     {
                         paramValue++;
                     }

@@ -100,14 +100,14 @@ namespace rf
         public void ValueForDelete(String root, String subkey, String valueName, Object valueValue, RegistryValueKind rvk)
         {             
             // если ни одна запись не найдена - добавляем категорию в модуль
-            if ((Int64)_mCurCategory.GetCategoryParamValue(ModuleParam.Issues) == 0)
+            if ((Int64)_mCurCategory.GetCategoryParamValue(ModuleParam.IssuesCount) == 0)
             {
                 this._moduleInfo2.AddCategoryListIssues(this._mCurCategory);
             }
 
             // если поле не задано - значит объект - это ключ
             // если задано - поле со значением - это логично
-            EObjectType type = EObjectType.ValueFromKey;
+            EObjectType type = EObjectType.otRegistryValue;
 			String valName = valueName;
             String path = root + @"\" + subkey;
             // For a key, the last path segment becomes the name and the rest becomes the parent
@@ -115,7 +115,7 @@ namespace rf
             // "HKEY_CLASSES_ROOT".
             if (valueName == null)
             {
-                type = EObjectType.Key;
+                type = EObjectType.otRegistryKey;
                 int pos = path.LastIndexOf("\\");
                 valName = path.Substring(pos + 1);
                 path = path.Substring(0, pos);
