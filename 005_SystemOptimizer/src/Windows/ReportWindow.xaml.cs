@@ -1,0 +1,10 @@
+namespace SystemOptimizer.Windows
+{
+    public partial class ReportWindow
+    {
+        public ReportWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
