@@ -10,6 +10,7 @@ namespace intfs
         otRegistryKey = 3,
         otRegistryValue = 4,
         Clipboard = 5,
-        RecycleBin = 6
+        RecycleBin = 6,
+        RegHive = 7
     }
 }

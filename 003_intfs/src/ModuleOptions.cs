@@ -315,7 +315,7 @@ namespace intfs
         private bool _noOneScanning = true;
         private System.Collections.Generic.List<CategoryListIssues> _listIssues = new System.Collections.Generic.List<CategoryListIssues>();
 
-        public ModuleInfo2(ModuleType moduleType, bool needLoad)
+        public ModuleInfo2(ModuleType moduleType, bool needLoad = true)
         {
             ModuleType = moduleType;            
             // Overwritten by the saved time when Load succeeds.

@@ -11,6 +11,8 @@ namespace intfs
         None = 0,
         RegistryFixer = 1,
         DiskCleaner = 2,
-        PrivacySweeper = 3
+        PrivacySweeper = 3,
+        // All modules at once (reports); not a module of its own.
+        Total = 4
     }
 }

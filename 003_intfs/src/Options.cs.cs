@@ -289,7 +289,7 @@ namespace intfs
             {
             }
         }
-        public static string GetStringOption(string option, string defValue, RegistryKey regKey = null) 
+        public static string GetStringOption(string option, string defValue = null, RegistryKey regKey = null) 
         {
             string value = null;
             try
@@ -341,7 +341,8 @@ namespace intfs
             }
             return res;
         }
-        public static bool GetBoolOption(string option, bool defValue, RegistryKey regKey = null)
+        // With no default given, an unset option reads as on, as StartScanOnProgramStart reads it.
+        public static bool GetBoolOption(string option, bool defValue = true, RegistryKey regKey = null)
         {
             bool val = false;
             // The startup flag is read from the Run key, so defValue is ignored for it and a

@@ -16,13 +16,13 @@ namespace SystemOptimizer.Helpers
             var name = string.Empty;
             switch (moduleType)
             {
-                case intfs.ModuleType.RegistryCleaner:
+                case intfs.ModuleType.RegistryFixer:
                     name = (string)Application.Current.FindResource("CommonResources_RegistryFixerModuleHeader");
                     break;
                 case intfs.ModuleType.DiskCleaner:
                     name = (string)Application.Current.FindResource("CommonResources_DiskCleanerModuleHeader");
                     break;
-                case intfs.ModuleType.PrivacyEraser:
+                case intfs.ModuleType.PrivacySweeper:
                     name = (string)Application.Current.FindResource("CommonResources_PrivacySweeperModuleHeader");
                     break;
                 case intfs.ModuleType.None:

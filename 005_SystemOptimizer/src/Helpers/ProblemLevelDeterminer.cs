@@ -40,23 +40,23 @@ namespace SystemOptimizer.Helpers
             }
             else if (issues >= 0 && issues <= arrToChoose[0])
             {
-                problemLevel = intfs.ProblemLevel.Level_1;
+                problemLevel = intfs.ProblemLevel.Lowest;
             }
             else if (issues > arrToChoose[0] && issues <= arrToChoose[1])
             {
-                problemLevel = intfs.ProblemLevel.Level_2;
+                problemLevel = intfs.ProblemLevel.Low;
             }
             else if (issues > arrToChoose[1] && issues <= arrToChoose[2])
             {
-                problemLevel = intfs.ProblemLevel.Level_3;
+                problemLevel = intfs.ProblemLevel.Medium;
             }
             else if (issues > arrToChoose[2] && issues <= arrToChoose[3])
             {
-                problemLevel = intfs.ProblemLevel.Level_4;
+                problemLevel = intfs.ProblemLevel.High;
             }
             else
             {
-                problemLevel = intfs.ProblemLevel.Level_5;
+                problemLevel = intfs.ProblemLevel.Highest;
             }
             return problemLevel;
         }
@@ -77,23 +77,23 @@ namespace SystemOptimizer.Helpers
             }
             else if (size <= arrToChoose[0] * _sOneMB)
             {
-                problemLevel = intfs.ProblemLevel.Level_1;
+                problemLevel = intfs.ProblemLevel.Lowest;
             }
             else if (size > arrToChoose[0] * _sOneMB && size <= arrToChoose[1] * _sOneMB)
             {
-                problemLevel = intfs.ProblemLevel.Level_2;
+                problemLevel = intfs.ProblemLevel.Low;
             }
             else if (size > arrToChoose[1] * _sOneKB && size <= arrToChoose[2] * _sOneMB)
             {
-                problemLevel = intfs.ProblemLevel.Level_3;
+                problemLevel = intfs.ProblemLevel.Medium;
             }
             else if (size > arrToChoose[2] * _sOneMB && size <= arrToChoose[3] * _sOneMB)
             {
-                problemLevel = intfs.ProblemLevel.Level_4;
+                problemLevel = intfs.ProblemLevel.High;
             }
             else
             {
-                problemLevel = intfs.ProblemLevel.Level_5;
+                problemLevel = intfs.ProblemLevel.Highest;
             }
             return problemLevel;
         }

@@ -106,10 +106,10 @@ namespace SystemOptimizer.Services
         private void SetModuleInfo(ModuleType moduleType)
         {
             var moduleInfo = new ModuleInfo2(moduleType);
-            var issueCount = (int)moduleInfo.GetModuleParamValue(ModuleParam.mpItemsCount);
+            var issueCount = (int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount);
             var insue = moduleInfo.ModuleVersion;
             // A count of -1 or below gives Unknown health.
-            var healthState = GetHealthForModule((int)moduleInfo.GetModuleParamValue(ModuleParam.mpItemsCount));
+            var healthState = GetHealthForModule((int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount));
             var moduleLastScan = moduleInfo.LastScan;
             var regVersion = typeof(RegistryFixer).Assembly.GetName().Version;
             var frcVesion = typeof(FileRegistryCleaner).Assembly.GetName().Version;

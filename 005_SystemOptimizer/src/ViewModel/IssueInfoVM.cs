@@ -88,7 +88,7 @@ namespace SystemOptimizer.ViewModel
             CategoryTitle = category;
             // Issue count is a marker, not a tally: -1 when the level is Nothing and 1 for any
             // other level, so IssuesFoundTitle is empty for Nothing and "1" otherwise.
-            if (pl == ProblemLevel.Nothing) IssuesFound = -1; else IssuesFound = 1;
+            if (pl == ProblemLevel.None) IssuesFound = -1; else IssuesFound = 1;
             Size = size;
             ProblemLevel = pl;
         }        
@@ -300,7 +300,7 @@ namespace SystemOptimizer.ViewModel
             BrushConverter bC = new BrushConverter();
             switch (ProblemLevel)
             {
-                case ProblemLevel.Nothing:
+                case ProblemLevel.None:
                     {
                         lT = string.Empty;
                         break;

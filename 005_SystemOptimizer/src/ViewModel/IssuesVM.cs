@@ -137,7 +137,7 @@ namespace SystemOptimizer.ViewModel
             }
             else
             {
-                IssueState = FoundIssuesCount.Value > 0 ? ViewModel.IssueState.Issue : ViewModel.IssueState.OK;
+                IssueState = FoundIssuesCount.Value > 0 ? ViewModel.IssueState.Any : ViewModel.IssueState.Zero;
             }
             // A negative count still shows its number, e.g. -1 gives the title "-1", while only
             // null gives an empty title.

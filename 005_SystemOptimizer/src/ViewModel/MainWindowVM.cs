@@ -8,7 +8,6 @@ using intfs;
 using SystemOptimizer.Logic.RegEngine;
 using SystemOptimizer.Services;
 using SystemOptimizer.Services.Controllers;
-using SystemOptimizer.View;
 using SystemOptimizer.ViewModel.Settings;
 using Timer = System.Windows.Forms.Timer;
 using ToolTipIcon = System.Windows.Forms.ToolTipIcon;
@@ -360,7 +359,7 @@ namespace SystemOptimizer.ViewModel
             {
                 TimeSpan shift = new TimeSpan();
                 bool[] days = { true, true, true, true, true, true, true };
-                if (sInfo.ScheduleFreq == Options.EScheduleFreq.Daily)
+                if (sInfo.ScheduleFreq == Options.EScheduleFreq.EVERY_DAY)
                 {
                     shift = sInfo.DailyTime.TimeOfDay;
                 }

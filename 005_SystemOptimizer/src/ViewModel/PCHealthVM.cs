@@ -7,11 +7,10 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using SystemOptimizer.Logic;
-using SystemOptimizer.Logic.DataAccess.Interfaces;
 using SystemOptimizer.Services;
 using SystemOptimizer.Services.Controllers;
 using SystemOptimizer.ViewModel.Settings;
-using intfs = SystemOptimizer.Logic.Interfaces;
+using intfs;
 
 #endregion
 
@@ -114,10 +113,10 @@ namespace SystemOptimizer.ViewModel
             var mko = new ModuleOptionsKeeper(ModuleType.RegistryFixer);
             var registryModule = mko.LoadOptions(false);
 
-            mko = new ModuleOptionsKeeper(ModuleType.FileCleaner);
+            mko = new ModuleOptionsKeeper(ModuleType.DiskCleaner);
             var fileModule = mko.LoadOptions(false);
 
-            mko = new ModuleOptionsKeeper(ModuleType.StartupManager);
+            mko = new ModuleOptionsKeeper(ModuleType.PrivacySweeper);
             var startupModule = mko.LoadOptions(false);
 
             // The "nothing to scan" prompt needs all three option sets loaded and none enabled; if
@@ -168,8 +167,8 @@ namespace SystemOptimizer.ViewModel
                 ads.ShowDialog((string) Application.Current.FindResource("MessageBox_Message_PleaseWait"),
                                () => scanModel.UpdateModuleInfos(), MainWindow.OwnerWindow);
                 // Cleaning goes ahead if any module info is null, or if any issue has an object
-                // marked for deletion whose type is not Value.
-                if (scanModel.ModuleInfos.Any(x => x == null || x.ListIssues.Any(y => y.ListObjectsForDelete.Any(z => z.CheckForDelete && z.EType != intfs.EObjectType.Value))))
+                // marked for deletion that is not a folder (folders are not counted as issues).
+                if (scanModel.ModuleInfos.Any(x => x == null || x.ListIssues.Any(y => y.ListObjectsForDelete.Any(z => z.CheckForDelete && z.EType != intfs.EObjectType.otFolder))))
                 {
                     var bvm= new RegistryBackupWindowVM();
                     bvm.ParentWindow = MainWindow.OwnerWindow;

@@ -7,7 +7,7 @@ using intfs;
 using SystemOptimizer.Helpers;
 using Analytics = SystemOptimizer.Logic.Analytics.Analytics;
 using EventTypes = SystemOptimizer.Logic.Analytics.DataTypes.EventTypes;
-using RegEngine = SystemOptimizer.Logic.RegEngine.Engine;
+using RegEngine = SystemOptimizer.Logic.RegEngine.RegEngine;
 using RegistrationCompletedDialogService = SystemOptimizer.Services.RegistrationCompletedDialogService;
 using LicenseCheckError = SystemOptimizer.Logic.RegEngine.LicenseCheckError;
 using RegEngineService = SystemOptimizer.Services.Controllers.RegEngineService;

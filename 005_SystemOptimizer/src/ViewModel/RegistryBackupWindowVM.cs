@@ -7,10 +7,8 @@ using System.ComponentModel;
 using Microsoft.Win32;
 using SystemOptimizer.Logic.Cleaner;
 using intfs;
-using SystemOptimizer.Logic.PCHealth;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
-using SystemOptimizer.Logic.Localisation;
 
 namespace SystemOptimizer.ViewModel
 {
@@ -237,7 +235,7 @@ namespace SystemOptimizer.ViewModel
             // deserializing are skipped.
             foreach (ObjectForDelete obj in restoreBackups.Where(x => x.RegistryBackup != null).OrderByDescending(x => x.BackupDate).Select(x => x.RegistryBackup).SelectMany(x => x.Issues))
             {
-                if (obj.EType == EObjectType.RegistryValue)
+                if (obj.EType == EObjectType.otRegistryValue)
                     if (result.All(x => (x.Path != obj.Path) || (x.Name != obj.Name)))
                         result.Add(obj);
             }
@@ -287,12 +285,12 @@ namespace SystemOptimizer.ViewModel
             backup.Issues = new List<ObjectForDelete>();
             // Only registry keys and values that are marked for deletion get backed up. File items
             // are dropped here.
-            List<ObjectForDelete> listObjects = categoryListIssuess.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.RegistryKey || x.EType == EObjectType.RegistryValue) && x.CheckForDelete).ToList();
+            List<ObjectForDelete> listObjects = categoryListIssuess.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.otRegistryKey || x.EType == EObjectType.otRegistryValue) && x.CheckForDelete).ToList();
             worker.ReportProgress(35, null);
             for (int index = 0; index < listObjects.Count; index++)
             {
                 ObjectForDelete obj = listObjects[index];
-                if (obj.EType == EObjectType.RegistryValue)
+                if (obj.EType == EObjectType.otRegistryValue)
                 {
                     backup.Issues.Add(obj);
                 }
@@ -328,7 +326,7 @@ namespace SystemOptimizer.ViewModel
                 result.Add(new ObjectForDelete()
                 {
                     CheckForDelete = true,
-                    EType = EObjectType.RegistryValue,
+                    EType = EObjectType.otRegistryValue,
                     Name = valueName,
                     Path = root.Name,
                     RegistryValue = root.GetValue(valueName),

@@ -4,7 +4,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using SystemOptimizer.Logic.Analytics;
 using SystemOptimizer.Logic.Analytics.DataTypes;
-using SystemOptimizer.Logic.Config;
 using SystemOptimizer.Services.Controllers;
 using intfs;
 using System.Linq;
@@ -27,7 +26,7 @@ namespace SystemOptimizer.ViewModel
             _selectedModule = selectedModule;
             // Cleaning is allowed only when no other health action is running and at least one
             // module is checked or partly checked. A null IsChecked counts as partly checked.
-            RunCleaner = new RelayCommand(onRunCleaner, () => (App.MainWindowVm.PCHealth.CurrentAction == EAction.NoAction) && Modules.Any(x => ((x.IsChecked == null) || (bool)x.IsChecked)));
+            RunCleaner = new RelayCommand(onRunCleaner, () => (App.MainWindowVm.PCHealth.CurrentAction == OptimizerAction.None) && Modules.Any(x => ((x.IsChecked == null) || (bool)x.IsChecked)));
             StaySlow = new RelayCommand(onStaySlow);
             CloseCommand = new RelayCommand(() => onClose());
             Modules = new ObservableCollection<ModuleInfoVM>();

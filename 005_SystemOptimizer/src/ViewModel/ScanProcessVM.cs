@@ -1,6 +1,5 @@
 using System;
 using GalaSoft.MvvmLight;
-using SystemOptimizer.Logic.Localisation;
 using intfs;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -113,7 +112,7 @@ namespace SystemOptimizer.ViewModel
         /// Has no change notification of its own. Setting it updates the icon and title through
         /// setModuleData.
         /// </summary>
-        private ModuleType _currentModuleType = ModuleType.Default;
+        private ModuleType _currentModuleType = ModuleType.None;
 
         /// <summary>
         /// Sets and gets the CurrentModuleType property.
@@ -216,7 +215,7 @@ namespace SystemOptimizer.ViewModel
                 case ModuleType.PrivacySweeper:
                     moduleIconUri = _privacySweeperIconUri;
                     break;
-                case ModuleType.Default:
+                case ModuleType.None:
                     break;
             }
             if (string.IsNullOrEmpty(moduleIconUri))

@@ -205,42 +205,42 @@ namespace SystemOptimizer.ViewModel
             // brush null.
             switch (ProblemLevel)
             {
-                case ProblemLevel.NoProblems:
+                case ProblemLevel.None:
                     {
                         sIconUri = _noLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("MainWindow_HealthStateUnknown");
                         sLevelTitleBrush = (Brush)converter.ConvertFrom(_noLevelTitleBrush);
                         break;
                     }
-                case ProblemLevel.LowestLevel:
+                case ProblemLevel.Lowest:
                     {
                         sIconUri = _lowestLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("CommonResources_ProblemLevelLowestLabel");
                         sLevelTitleBrush = (Brush)converter.ConvertFrom(_lowestLevelTitleBrush);
                         break;
                     }
-                case ProblemLevel.LowLevel:
+                case ProblemLevel.Low:
                     {
                         sIconUri = _lowLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("CommonResources_ProblemLevelLowLabel");
                         sLevelTitleBrush = (Brush)converter.ConvertFrom(_lowLevelTitleBrush);
                         break;
                     }
-                case ProblemLevel.MediumLevel:
+                case ProblemLevel.Medium:
                     {
                         sIconUri = _mediumLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("CommonResources_ProblemLevelMediumLabel");
                         sLevelTitleBrush = (Brush)converter.ConvertFrom(_mediumLevelTitleBrush);
                         break;
                     }
-                case ProblemLevel.HighLevel:
+                case ProblemLevel.High:
                     {
                         sIconUri = _highLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("CommonResources_ProblemLevelHighLabel");
                         sLevelTitleBrush = (Brush)converter.ConvertFrom(_highLevelTitleBrush);
                         break;
                     }
-                case ProblemLevel.HighestLevel:
+                case ProblemLevel.Highest:
                     {
                         sIconUri = _highestLevelImageUri;
                         sLevelTitle = (String)Application.Current.FindResource("CommonResources_ProblemLevelHighestLabel");

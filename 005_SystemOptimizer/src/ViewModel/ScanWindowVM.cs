@@ -250,9 +250,9 @@ namespace SystemOptimizer.ViewModel
 
 		private static readonly ModuleType[] _arrModuleTypes = 
 		{
-			ModuleType.Disk,
+			ModuleType.DiskCleaner,
 			ModuleType.PrivacySweeper,
-			ModuleType.Registry};
+			ModuleType.RegistryFixer};
 
 		#endregion Members
 	}

@@ -32,6 +32,6 @@ namespace SystemOptimizer.Logic.Scanner
         /// по умолчанию добавляется новый параметр, но если такой параметр уже есть, то он редактируется
         /// </summary>
         /// <returns>количество проблем в категории</returns>
-        int AddNewIssue(ModuleType moduleType = ModuleType.Unknown, string categoryName = "", long size = -1, bool checkthread = true);
+        int AddNewIssue(ModuleType moduleType = ModuleType.None, string categoryName = "", long size = -1, bool checkthread = true);
     }
 }

@@ -44,13 +44,13 @@ namespace SystemOptimizer.Services.Controllers
         /// </summary>
         private static void SaveSchedule(GeneralSettingsVM settingsVM)
         {
-            var scheduleFreq = Options.EScheduleFreq.Daily;
+            var scheduleFreq = Options.EScheduleFreq.EVERY_DAY;
             var dailyTime = settingsVM.DailyStartTime;
             var weeklyTime = settingsVM.WeeklyStartTime;
 
             if (settingsVM.IsEveryWeekStart)
             {
-                scheduleFreq = Options.EScheduleFreq.Weekly;
+                scheduleFreq = Options.EScheduleFreq.EVERY_WEEK;
             }
 
             // The casts to DateTime throw if either start time has no value.
@@ -63,8 +63,8 @@ namespace SystemOptimizer.Services.Controllers
             var info = Options.ScheduleInfo;
 
             settingsVM.IsScheduled = info.IsEnable;
-            settingsVM.IsEveryDayStart = info.ScheduleFreq == Options.EScheduleFreq.Daily;
-            settingsVM.IsEveryWeekStart = info.ScheduleFreq == Options.EScheduleFreq.Weekly;
+            settingsVM.IsEveryDayStart = info.ScheduleFreq == Options.EScheduleFreq.EVERY_DAY;
+            settingsVM.IsEveryWeekStart = info.ScheduleFreq == Options.EScheduleFreq.EVERY_WEEK;
             settingsVM.DailyStartTime = info.DailyTime;
             settingsVM.WeeklyStartTime = info.WeeklyTime;
             settingsVM.ScheduledDays = info.Days;

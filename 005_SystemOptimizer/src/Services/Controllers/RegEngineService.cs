@@ -6,12 +6,8 @@ using ModuleType = intfs.ModuleType;
 using ModuleInfo = intfs.ModuleInfo2;
 
 using SystemOptimizer.ViewModel;
-using SystemOptimizer.Model;
-using SystemOptimizer.Core;
 
 using SystemOptimizer.Helpers;
-using SystemOptimizer.Services.Consts;
-using SystemOptimizer.Services.Designer;
 
 using SystemOptimizer.Logic.RegEngine;
 using SystemOptimizer.Logic;

@@ -97,8 +97,8 @@ namespace SystemOptimizer.Services.Controllers {
             CategoryParamValue commonCategoryParam;
             CategoryInfoVM catVM;
             foreach (intfs.CategoryListIssues cat in moduleInfo.ListIssues) {
-                commonCategoryParam = cat.GetCategoryParamValue(intfs.ModuleParam.FoundCommonInfo);
-                // Categories whose FoundCommonInfo is zero or less are skipped entirely.
+                commonCategoryParam = cat.GetCategoryParamValue(intfs.ModuleParam.IssuesCount);
+                // Categories whose issue count is zero or less are skipped entirely.
                 if (commonCategoryParam > 0) {
                     catVM = new CategoryInfoVM();
                     catVM.Title = cat.Name;
@@ -196,15 +196,15 @@ namespace SystemOptimizer.Services.Controllers {
         /// </summary>
         protected static string GetObjectTypeAsString(EObjectType ot) {
             string result = null;
-            if (ot == EObjectType.File) {
+            if (ot == EObjectType.otFile) {
                 result = (string)App.Current.FindResource("ReportWindow_ObjectTypeFile");
-            } else if (ot == EObjectType.RegKey) {
+            } else if (ot == EObjectType.otRegistryKey) {
                 result = (string)App.Current.FindResource("ReportWindow_ObjectTypeRegKey");
-            } else if (ot == EObjectType.RegValue) {
+            } else if (ot == EObjectType.otRegistryValue) {
                 result = (string)App.Current.FindResource("ReportWindow_ObjectTypeRegValue");
-            } else if (ot == EObjectType.ClipboardFolder) {
+            } else if (ot == EObjectType.Clipboard) {
                 result = (string)App.Current.FindResource("ReportWindow_ObjectTypeClipboard");
-            } else if (ot == EObjectType.RecycledFolder) {
+            } else if (ot == EObjectType.RecycleBin) {
                 result = (string)App.Current.FindResource("ReportWindow_ObjectTypeRecycled");
             }
             

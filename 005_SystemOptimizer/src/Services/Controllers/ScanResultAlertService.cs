@@ -39,8 +39,8 @@ namespace SystemOptimizer.Services.Controllers
             var moduleInfo = new ModuleInfo2(mt);
             // The raw values go into the panel as they are, negatives included. Only the totals
             // are clamped.
-            var issueCount = (int) moduleInfo.GetModuleParamValue(ModuleParam.mpItemsCount);
-            var size = moduleInfo.GetModuleParamValue(ModuleParam.mpSize);
+            var issueCount = (int) moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount);
+            var size = moduleInfo.GetModuleParamValue(ModuleParam.Size);
             // Every module is rated with the ForTotal domain, not a domain of its own.
             var problemLevel = ProblemLevelDeterminer.GetProblemLevel(ProblemLevelDeterminer.Domain.ForTotal, issueCount, size);
 

@@ -34,7 +34,7 @@ namespace SystemOptimizer.ViewModel.Settings
     /// </summary>
     public class DiskCleanerSettingsVM : ModuleSettingsVM
     {
-        public DiskCleanerSettingsVM() : base(ModuleType.DriveCleaner) { }
+        public DiskCleanerSettingsVM() : base(ModuleType.DiskCleaner) { }
     }
 
     public class ModuleSettingsItemInfo : ViewModelBase

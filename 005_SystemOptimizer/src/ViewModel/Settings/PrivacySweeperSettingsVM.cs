@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using SystemOptimizer.Logic.Config;
 using intfs;
 
 namespace SystemOptimizer.ViewModel.Settings

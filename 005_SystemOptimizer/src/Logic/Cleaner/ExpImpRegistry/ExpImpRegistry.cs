@@ -103,13 +103,13 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
             {
                 // Only checked registry keys and values are exported. Other object types are
                 // ignored here.
-                if (ofdelete.EType == EObjectType.RegistryKey || ofdelete.EType == EObjectType.RegistryValue)
+                if (ofdelete.EType == EObjectType.otRegistryKey || ofdelete.EType == EObjectType.otRegistryValue)
                 {
                     if (ofdelete.CheckForDelete)
                     {
                         string strKey = ofdelete.Path;
 
-                        if (ofdelete.EType == EObjectType.RegistryValue)
+                        if (ofdelete.EType == EObjectType.otRegistryValue)
                             strKey = ofdelete.Path + @"\" + ofdelete.Name;
 
                         if (m_setExportedKeys.Add(strKey))

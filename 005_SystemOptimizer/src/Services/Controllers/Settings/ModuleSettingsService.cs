@@ -22,11 +22,11 @@ namespace SystemOptimizer.Services.Controllers.Settings
             }
             else if (viewModel.ModuleType == ModuleType.DiskCleaner)
             {
-                module = new FileRegistryCleaner(FileRegistryCleaner.Mode.FileCleaner);
+                module = new FileRegistryCleaner(FileRegistryCleaner.Mode.eDiskCleaner);
             }
             else if (viewModel.ModuleType == ModuleType.PrivacySweeper)
             {
-                module = new FileRegistryCleaner(FileRegistryCleaner.Mode.PrivacySweeper);
+                module = new FileRegistryCleaner(FileRegistryCleaner.Mode.ePrivacySweeper);
             }
 
             // Module stays null for any type other than these three, so this call would throw.
@@ -67,11 +67,11 @@ namespace SystemOptimizer.Services.Controllers.Settings
                 }
                 else if (viewModel.ModuleType == ModuleType.DiskCleaner)
                 {
-                    module = new FileRegistryCleaner(FileRegistryCleaner.Mode.FileCleaner);
+                    module = new FileRegistryCleaner(FileRegistryCleaner.Mode.eDiskCleaner);
                 }
                 else if (viewModel.ModuleType == ModuleType.PrivacySweeper)
                 {
-                    module = new FileRegistryCleaner(FileRegistryCleaner.Mode.PrivacySweeper);
+                    module = new FileRegistryCleaner(FileRegistryCleaner.Mode.ePrivacySweeper);
                 }
 
                 module.SetModuleOptions(moduleSettings);
