@@ -86,8 +86,8 @@ namespace SystemOptimizer.ViewModel
         {
             ModuleType = mt;
             CategoryTitle = category;
-            // Issue count is a marker, not a tally: -1 when the level is Nothing and 1 for any
-            // other level, so IssuesFoundTitle is empty for Nothing and "1" otherwise.
+            // Issue count is a marker, not a tally: -1 when the level is None and 1 for any
+            // other level, so IssuesFoundTitle is empty for None and "1" otherwise.
             if (pl == ProblemLevel.None) IssuesFound = -1; else IssuesFound = 1;
             Size = size;
             ProblemLevel = pl;

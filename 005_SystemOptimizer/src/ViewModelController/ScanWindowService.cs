@@ -147,7 +147,7 @@ namespace SystemOptimizer.ViewModelController
                 IssueInfoVM last = ViewModel.Issues.Last();
                 last.IssuesFound = last.IssuesFound + 1;
                 last.Size += size;
-                last.ProblemLevel = ProblemLevelDeterminer.GetProblemLevel(ProblemLevelDeterminer.Domain.ForCategory, last.IssuesFound, size);
+                last.ProblemLevel = ProblemLevelDeterminer.GetProblemLevel(ProblemLevelDeterminer.Domain.ForCategory, last.IssuesFound, last.Size);
             }
             else
             {
