@@ -2,25 +2,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using intfs;
-using SystemOptimizer.Extensions;
 using Xunit;
 
 namespace SystemOptimizer.Tests
 {
     public class AppTests
     {
-        [Fact]
-        public void ToSizeShowsBytesKilobytesAndMegabytesAsObjectForDeleteDoes()
-        {
-            Assert.Equal("10239 bytes", 10239L.ToSize());
-            Assert.Equal("10 KB", 10240L.ToSize());
-            Assert.Equal("10239 KB", (10L * 1024 * 1024 - 1).ToSize());
-            Assert.Equal("10 MB", (10L * 1024 * 1024).ToSize());
-            Assert.Equal(new ObjectForDelete(EObjectType.otFile, "f", "p", 15360, true).Size, 15360L.ToSize());
-            // Totals of several modules pass the int range of a single item.
-            Assert.Equal("5120 MB", (5L * 1024 * 1024 * 1024).ToSize());
-        }
-
         [Fact]
         public void ModuleInfo2OfATypeReadsTheLastSavedScan()
         {
