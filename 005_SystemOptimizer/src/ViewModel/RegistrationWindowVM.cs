@@ -185,7 +185,7 @@ namespace SystemOptimizer.ViewModel
                 // text from an earlier attempt.
                 string messsage = getErrorMessage(error);
                 RegistrationErrorMessage = messsage;
-                Analytics.AddEvent(EventTypes.RegisteredDialogAction, 1, key + "," + Options.HardwareId + "," + messsage);
+                Analytics.AddEvent(EventTypes.RegisteredDialogAction, (int)Logic.Analytics.DataTypes.RegisteredDialogActionParam.UnsuccessfullRegistration, key + "," + Options.HardwareId + "," + messsage);
                 showErrorInfo();
             }
         }

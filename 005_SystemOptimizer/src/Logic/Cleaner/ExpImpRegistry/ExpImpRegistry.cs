@@ -107,10 +107,8 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
                 {
                     if (ofdelete.CheckForDelete)
                     {
-                        string strKey = ofdelete.Path;
-
-                        if (ofdelete.EType == EObjectType.otRegistryValue)
-                            strKey = ofdelete.Path + @"\" + ofdelete.Name;
+                        // Keys and values alike are stored as their parent path and their own name.
+                        string strKey = ofdelete.Path + @"\" + ofdelete.Name;
 
                         if (m_setExportedKeys.Add(strKey))
                         {
