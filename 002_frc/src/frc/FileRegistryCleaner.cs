@@ -213,13 +213,14 @@ namespace frc
 
                     // try to open registry key and assume that if there is no
                     // errors then it is exist
-                    ProcessShortRegName(ref path);
+                    RegistryKey hive = ProcessShortRegName(ref path);
 
                     try
                     {
-                        // A key found without a default value returns null and does not count as
-                        // found; any exception counts as not found.
-                        if (Microsoft.Win32.Registry.GetValue(path, "", new object()) != null)
+                        // The key is opened rather than read with Registry.GetValue, which gives its
+                        // default answer for a missing key under Mono. An unknown hive or any
+                        // exception counts as not found.
+                        if (hive.OpenSubKey(path.Substring(path.IndexOf('\\') + 1)) != null)
                             return true;
                     }
                     catch (Exception )
@@ -287,36 +288,7 @@ namespace frc
 
             if (sectionName == "Empty Recycle Bin")
             {
-                // For .INI file here are added static .NET lib (Interop.Shell32.dll) for empty recycle bin to processing
-                // RB only on MTA thread module. If you will miss it, ERB control will be displayed only for STA.
-                // For .XML file may be "Empty Recycle Bin" section (section analogue) needed.
-                Dispatcher dispatcher = System.Windows.Application.Current.Dispatcher;
-                // The Shell COM object is created on the UI dispatcher thread, which is blocked
-                // until the whole bin has been listed.
-                dispatcher.Invoke(new Action(() =>
-                {
-                    Type shellType = Type.GetTypeFromProgID("Shell.Application");
-                    object shell = Activator.CreateInstance(shellType);
-                    Folder recycleBin = (Folder)shellType.InvokeMember("NameSpace", System.Reflection.BindingFlags.InvokeMethod, null, shell, new object[] { CSIDL_BITBUCKET });
-                    for (int i = 0; i < recycleBin.Items().Count; i++)
-                    {
-                        FolderItem binItem = recycleBin.Items().Item(i);
-                        string name = recycleBin.GetDetailsOf(binItem, 0);
-                        // A display name with no extension takes the extension of the item path.
-                        if (Path.GetExtension(name) == "")
-                            name += Path.GetExtension(binItem.Path);
-
-                        string sizeDetails = recycleBin.GetDetailsOf(binItem, 3);
-                        int size;
-                        // Column 3 is read as the size. Only its first word is parsed, and a
-                        // failed parse leaves size at 0.
-                        int.TryParse(sizeDetails.Split(' ').FirstOrDefault(), out size);
-                        ObjectForDelete item = new ObjectForDelete(EObjectType.eRecycleBinItem, name, binItem.Path, size, checkDefault, false, null, RegistryValueKind.Unknown);
-                        catListIssues.Add(item);
-                        _mCallback.NewIssue(sectionName, size);
-                    }
-                    Marshal.FinalReleaseComObject(shell);
-                }));
+                ProcessRecycleBin(sectionName, checkDefault, catListIssues);
                 return;
             }
 
@@ -403,6 +375,42 @@ namespace frc
             }
         }
 
+        // Kept apart from ProcessSection: Mono compiles a method whole, and this one names WPF's
+        // Application, which exists only on Windows.
+        private void ProcessRecycleBin(string sectionName, bool checkDefault, CategoryListIssues catListIssues)
+        {
+            // For .INI file here are added static .NET lib (Interop.Shell32.dll) for empty recycle bin to processing
+            // RB only on MTA thread module. If you will miss it, ERB control will be displayed only for STA.
+            // For .XML file may be "Empty Recycle Bin" section (section analogue) needed.
+            Dispatcher dispatcher = System.Windows.Application.Current.Dispatcher;
+            // The Shell COM object is created on the UI dispatcher thread, which is blocked
+            // until the whole bin has been listed.
+            dispatcher.Invoke(new Action(() =>
+            {
+                Type shellType = Type.GetTypeFromProgID("Shell.Application");
+                object shell = Activator.CreateInstance(shellType);
+                Folder recycleBin = (Folder)shellType.InvokeMember("NameSpace", System.Reflection.BindingFlags.InvokeMethod, null, shell, new object[] { CSIDL_BITBUCKET });
+                for (int i = 0; i < recycleBin.Items().Count; i++)
+                {
+                    FolderItem binItem = recycleBin.Items().Item(i);
+                    string name = recycleBin.GetDetailsOf(binItem, 0);
+                    // A display name with no extension takes the extension of the item path.
+                    if (Path.GetExtension(name) == "")
+                        name += Path.GetExtension(binItem.Path);
+
+                    string sizeDetails = recycleBin.GetDetailsOf(binItem, 3);
+                    int size;
+                    // Column 3 is read as the size. Only its first word is parsed, and a
+                    // failed parse leaves size at 0.
+                    int.TryParse(sizeDetails.Split(' ').FirstOrDefault(), out size);
+                    ObjectForDelete item = new ObjectForDelete(EObjectType.RecycleBin, name, binItem.Path, size, checkDefault, false, null, RegistryValueKind.Unknown);
+                    catListIssues.Add(item);
+                    _mCallback.NewIssue(sectionName, size);
+                }
+                Marshal.FinalReleaseComObject(shell);
+            }));
+        }
+
         //! this function proccesses file key with '*' or recurse feature inside
         public void ProccessFileProperty(string realPath, Property prop, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault)
         {
@@ -440,7 +448,7 @@ namespace frc
                 UserAccessRights uac = new UserAccessRights(dirDi);
                 if (uac.canDelete())
                 {
-                    ObjectForDelete item = new ObjectForDelete(EObjectType.eDirectory, null, path, 0, checkDefault, false, null, RegistryValueKind.Unknown);
+                    ObjectForDelete item = new ObjectForDelete(EObjectType.otFolder, null, path, 0, checkDefault, false, null, RegistryValueKind.Unknown);
                     catListIssues.Add(item);
                 }
             }
@@ -539,7 +547,7 @@ namespace frc
                         writeAccessChecker.Close();
                         // The default flag is always true here, whatever checkDefault holds. A
                         // length over int.MaxValue does not fit in the cast.
-                        ObjectForDelete item = new ObjectForDelete(EObjectType.eFile, fileInfo.Name, fileInfo.DirectoryName,(int) fileInfo.Length, true, deleteParentIfEmpty, null, RegistryValueKind.Unknown);
+                        ObjectForDelete item = new ObjectForDelete(EObjectType.otFile, fileInfo.Name, fileInfo.DirectoryName,(int) fileInfo.Length, true, deleteParentIfEmpty, null, RegistryValueKind.Unknown);
                         catListIssues.Add(item);
                         _mCallback.NewIssue(sectionName, (int)fileInfo.Length);
                     }
@@ -598,7 +606,7 @@ namespace frc
                             {
                                 // Subdirectories are added before their contents and marked to
                                 // remove their parent when empty.
-                                ObjectForDelete item = new ObjectForDelete(EObjectType.eDirectory, null, dirToDelete, 0, true, true, null, RegistryValueKind.Unknown);
+                                ObjectForDelete item = new ObjectForDelete(EObjectType.otFolder, null, dirToDelete, 0, true, true, null, RegistryValueKind.Unknown);
                                 catListIssues.Add(item);
                             }
 
@@ -668,7 +676,7 @@ namespace frc
                     // check exist value
                     if (regKey != null && regKey.GetValue(valueName) != null)
                     {
-                        ObjectForDelete item = new ObjectForDelete(EObjectType.eRegistryValue, valueName, path, 0, checkDefault, false, regKey.GetValue(valueName), regKey.GetValueKind(valueName));
+                        ObjectForDelete item = new ObjectForDelete(EObjectType.otRegistryValue, valueName, path, 0, checkDefault, false, regKey.GetValue(valueName), regKey.GetValueKind(valueName));
                         catListIssues.Add(item);
                         _mCallback.NewIssue(sectionName, 0);
                     }
@@ -719,13 +727,13 @@ namespace frc
                 return;
             }
 
-            // Only exact, full-name key matches are excluded, and the subkeys of an excluded key
-            // are skipped too.
+            // Only full-name key matches are excluded, in any case as registry names are, and the
+            // subkeys of an excluded key are skipped too.
             foreach (Property excl in excludeList)
             {
                 string tmpStr = excl.GetMiddlePart();
                 ProcessShortRegName(ref tmpStr);
-                if (rKey.Name == tmpStr)
+                if (string.Compare(rKey.Name, tmpStr, true) == 0)
                 {
                     return;
                 }
@@ -736,7 +744,7 @@ namespace frc
             string path = rKey.Name.Substring(0, pos);
             // The key is split at its last '\' into name and parent path, and it is added before
             // its subkeys.
-            ObjectForDelete item = new ObjectForDelete(EObjectType.eRegistryKey, key, path, 0, true, DeleteParentIfEmpty, null, RegistryValueKind.Unknown);
+            ObjectForDelete item = new ObjectForDelete(EObjectType.otRegistryKey, key, path, 0, true, DeleteParentIfEmpty, null, RegistryValueKind.Unknown);
             catListIssues.Add(item);
             _mCallback.NewIssue(sectionName, 0);  
 
@@ -773,15 +781,15 @@ namespace frc
             get
             {
                 // Any other mode value falls back to the disk cleaner type.
-                ModuleType mType = intfs.ModuleType.eDiskCleaner;
+                ModuleType mType = intfs.ModuleType.DiskCleaner;
 
                 if (WorkMode == Mode.eDiskCleaner)
                 {
-                    mType = intfs.ModuleType.eDiskCleaner;
+                    mType = intfs.ModuleType.DiskCleaner;
                 }
                 else if (WorkMode == Mode.ePrivacySweeper)
                 {
-                    mType = intfs.ModuleType.ePrivacySweeper;
+                    mType = intfs.ModuleType.PrivacySweeper;
                 }
 
                 return mType;
