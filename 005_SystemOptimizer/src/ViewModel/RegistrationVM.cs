@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf; // its RelayCommand re-queries CanExecute through WPF's CommandManager
 using SystemOptimizer.Logic;
 using SystemOptimizer.Logic.RegEngine;
 using SystemOptimizer.Services;

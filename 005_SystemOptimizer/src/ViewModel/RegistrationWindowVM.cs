@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf; // its RelayCommand re-queries CanExecute through WPF's CommandManager
 using intfs;
 using SystemOptimizer.Helpers;
 using Analytics = SystemOptimizer.Logic.Analytics.Analytics;

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf; // its RelayCommand re-queries CanExecute through WPF's CommandManager
 using GalaSoft.MvvmLight.Messaging;
 using SystemOptimizer.Logic.Analytics;
 using SystemOptimizer.Logic.Analytics.DataTypes;

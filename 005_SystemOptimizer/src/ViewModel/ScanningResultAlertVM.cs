@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using SystemOptimizer.Logic.Analytics;
 using SystemOptimizer.Logic.Analytics.DataTypes;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf; // its RelayCommand re-queries CanExecute through WPF's CommandManager
 using SystemOptimizer.Services;
 
 namespace SystemOptimizer.ViewModel

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf; // its RelayCommand re-queries CanExecute through WPF's CommandManager
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using SystemOptimizer.ViewModel;
