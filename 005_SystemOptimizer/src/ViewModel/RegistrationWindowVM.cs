@@ -7,7 +7,7 @@ using intfs;
 using SystemOptimizer.Helpers;
 using Analytics = SystemOptimizer.Logic.Analytics.Analytics;
 using EventTypes = SystemOptimizer.Logic.Analytics.DataTypes.EventTypes;
-using RegEngine = SystemOptimizer.Logic.RegEngine.Engine;
+using RegEngine = SystemOptimizer.Logic.RegEngine.RegEngine;
 using RegistrationCompletedDialogService = SystemOptimizer.Services.RegistrationCompletedDialogService;
 using LicenseCheckError = SystemOptimizer.Logic.RegEngine.LicenseCheckError;
 using RegEngineService = SystemOptimizer.Services.Controllers.RegEngineService;
@@ -185,7 +185,7 @@ namespace SystemOptimizer.ViewModel
                 // text from an earlier attempt.
                 string messsage = getErrorMessage(error);
                 RegistrationErrorMessage = messsage;
-                Analytics.AddEvent(EventTypes.RegisteredDialogAction, 1, key + "," + Options.HardwareId + "," + messsage);
+                Analytics.AddEvent(EventTypes.RegisteredDialogAction, (int)Logic.Analytics.DataTypes.RegisteredDialogActionParam.UnsuccessfullRegistration, key + "," + Options.HardwareId + "," + messsage);
                 showErrorInfo();
             }
         }

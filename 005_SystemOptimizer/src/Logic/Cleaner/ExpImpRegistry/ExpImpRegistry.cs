@@ -103,14 +103,12 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
             {
                 // Only checked registry keys and values are exported. Other object types are
                 // ignored here.
-                if (ofdelete.EType == EObjectType.RegistryKey || ofdelete.EType == EObjectType.RegistryValue)
+                if (ofdelete.EType == EObjectType.otRegistryKey || ofdelete.EType == EObjectType.otRegistryValue)
                 {
                     if (ofdelete.CheckForDelete)
                     {
-                        string strKey = ofdelete.Path;
-
-                        if (ofdelete.EType == EObjectType.RegistryValue)
-                            strKey = ofdelete.Path + @"\" + ofdelete.Name;
+                        // Keys and values alike are stored as their parent path and their own name.
+                        string strKey = ofdelete.Path + @"\" + ofdelete.Name;
 
                         if (m_setExportedKeys.Add(strKey))
                         {
