@@ -56,9 +56,9 @@ namespace rf
         {
             // завершить текущий работающий процесс или если его нет - то завершить весь модуль
             base.StopAnalyse();
-            // Only the current sub-module is flagged; after the last one the index equals the
-            // array length, so indexing it would throw.
-            _mArrSubmodules[_mCurWorkingSubModule].SetStopped(true);
+            // Only the current sub-module is flagged; after the last one there is none to flag.
+            if (_mCurWorkingSubModule < _mArrSubmodules.Length)
+                _mArrSubmodules[_mCurWorkingSubModule].SetStopped(true);
         }
 
         public override Dictionary<string, bool> GetModuleOptions()

@@ -118,6 +118,7 @@ namespace SystemOptimizer.ViewModelController
         /// </summary>
         public void ScanStoped()
         {
+            Options.CanBeKilled = true;
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;
 
             SetPreScanState();
