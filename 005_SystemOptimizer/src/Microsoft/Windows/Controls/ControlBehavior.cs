@@ -5,8 +5,8 @@ using System.Windows.Controls;
 namespace Microsoft.Windows.Controls
 {
     /// <summary>
-    /// Base of the behaviors that move a control between its visual states. VisualStateBehavior
-    /// attaches one to a control; the derived class registers the properties to watch in OnAttach.
+    /// Base of the behaviors that move a control between its visual states; the derived class
+    /// registers the properties to watch in OnAttach.
     /// </summary>
     public abstract class ControlBehavior
     {
@@ -24,16 +24,6 @@ namespace Microsoft.Windows.Controls
         /// One delegate per behavior, so the same handler is both added and removed.
         /// </summary>
         protected EventHandler UpdateStateHandler { get; private set; }
-
-        internal void Attach(Control control)
-        {
-            if (TargetType.IsInstanceOfType(control)) OnAttach(control);
-        }
-
-        internal void Detach(Control control)
-        {
-            if (TargetType.IsInstanceOfType(control)) OnDetach(control);
-        }
 
         /// <summary>
         /// The state is set without transitions once the control has loaded its template.
