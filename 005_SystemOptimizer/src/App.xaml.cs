@@ -58,7 +58,7 @@ namespace SystemOptimizer
             }
 
             //запуск потока будет слушать сигнал о повторном запуске программы, 
-            var tr = new Thread(StartListener);
+            var tr = new Thread(StartListener) {IsBackground = true};
             // StartListener reads the event handle at index 0 and the UI dispatcher at index 1, so
             // this order must stay.
             tr.Start(new object[] { eventWaitHandle, Dispatcher });

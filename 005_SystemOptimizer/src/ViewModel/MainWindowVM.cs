@@ -376,8 +376,8 @@ namespace SystemOptimizer.ViewModel
                     ? (shift - DateTime.Now.TimeOfDay)
                     : (shift - DateTime.Now.TimeOfDay + TimeSpan.FromHours(24));
 
-                // Any earlier schedule timer is not stopped here, so calling this again while
-                // enabled leaves the old timer running alongside the new one.
+                // The earlier schedule timer is stopped, so only one runs at a time.
+                _scheduleTimer?.Stop();
                 _scheduleTimer = new Timer();
                 _scheduleTimer.Interval = (int)timeLeftForJob.TotalMilliseconds;
                 _scheduleTimer.Tick += (o, args) =>

@@ -202,6 +202,7 @@ namespace SystemOptimizer.ViewModel
             else
             {
                 var unregVm = new UnregisteredWindowVM();
+                unregVm.RegistrationVM = MainWindow.RegistrationState;
                 unregVm.ParentWindow = MainWindow.OwnerWindow;
                 var unregSs = new UnregisteredDialogService();
                 unregSs.ShowDialog(unregVm);

@@ -12,8 +12,9 @@ namespace SystemOptimizer.Services.Controllers
         public static void LoadSettings(GeneralSettingsVM settingsVM)
         {
             var languageIso2Name = Options.GetStringOption(Options.LANGUAGE_VALUE);
-            // Language is null when the stored code matches none of the listed languages.
-            settingsVM.Language = settingsVM.Languages.FirstOrDefault(x => x.TwoLetterISOLanguageName == languageIso2Name);
+            // A stored code with no language file falls back to English, the language then shown.
+            settingsVM.Language = settingsVM.Languages.FirstOrDefault(x => x.TwoLetterISOLanguageName == languageIso2Name)
+                                  ?? settingsVM.Languages.FirstOrDefault(x => x.TwoLetterISOLanguageName == "en");
             settingsVM.StartWhenSystemStarts = Options.GetBoolOption(Options.RUN_WHEN_SYSTEM_STARTS);
             settingsVM.StartScanningWhenProgramStarts = Options.GetBoolOption(Options.START_SCAN_ON_PROGRAM_RUN);
             // Minimize-to-tray is read after the auto-scan flag because its default depends on it.
