@@ -36,5 +36,15 @@ namespace SystemOptimizer.Tests
             Assert.Empty(other.GetPrefixArray());
             Assert.Equal("SOME", other.GetMiddlePart());
         }
+
+        [Fact]
+        public void SkipsALineWithoutEqualsSignInsideASection()
+        {
+            FileData data = Parse("[Temp]\n; a comment\nFileKey1=PATH|c:\\x\n");
+
+            EntrySet temp = data.GetSectionEntrySet("Temp");
+            Assert.Equal("c:\\x", temp.FindPropertyByName("FileKey1").GetMiddlePart());
+            Assert.Null(temp.FindPropertyByName("; a comment"));
+        }
     }
 }

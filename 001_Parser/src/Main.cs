@@ -227,10 +227,16 @@ namespace Parser
 				for (int i=0; i < splitParams.Length; i++)
 					splitParams[i] = splitParams[i].Trim();
 			
+				//A line without '=' holds no property, log it and skip it.
+				if (splitParams.Length < 2)
+				{
+					_sLogger.Error(String.Format("String without '=' found: String: {0}",contents));
+					currStrSize += contents.Length;
+					continue;
+				}
+			
 				// Set the parameter name for the property.
 				Property prop = new Property();
-				// Every line inside a section must contain '=', because splitParams[1] is read
-				// below and a line without one throws IndexOutOfRangeException.
 				prop.SetPropertyName(splitParams[0]);
 				
 				// reassemble the rest of the split string
