@@ -243,5 +243,20 @@ namespace SystemOptimizer.Tests
                 cleaner.ProccessFile(f, new List<Property> { file, path }, "x", found, false);
             Assert.Empty(found.ListObjectsForDelete);
         }
+
+        [Fact]
+        public void SectionTakesRegKeysFromOneWalksFoldersOnceAndSkipsAnUnknownHive()
+        {
+            Plant("TEMP", "a.tmp");
+            Plant("TEMP", "sub/b.log");
+            PlantKey(@"Software\SOFrcTest");
+            string rules = "[S]\nFileKey1=PATH|" + Dir("TEMP") + "|*.tmp|*.log|RECURSE\nRegKey1=HKCU\\Software\\SOFrcTest\n"
+                + "RegKey2=HKXX\\Software\\SOFrcTest\nRegKey3=HKXX\\Software\\SOFrcTest|Value\n";
+            FileRegistryCleaner cleaner = Scan(FileRegistryCleaner.Mode.eDiskCleaner, new Recorder(), new Dictionary<string, bool> { { Temp, false }, { Logs, false } });
+            cleaner.ProcessSection(new BaseParser().ParseNewFile(new StringReader(rules), null, rules.Length).GetSectionEntrySet("S"), "S", true, 100);
+
+            Assert.Equal(new[] { "otFile a.tmp 1", "otFolder " + Dir("TEMP", "sub") + " 0 parent", "otFile b.log 1 parent", "otRegistryKey SOFrcTest 0" },
+                Items(cleaner.GetModuleInfo2(), "S"), StringComparer.OrdinalIgnoreCase);
+        }
     }
 }

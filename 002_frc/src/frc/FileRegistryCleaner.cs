@@ -317,6 +317,7 @@ namespace frc
             counter = 1;
             int totalCalculated = 0;
             int allPropNumber = 0;
+            int sectionProgress = Progress;
             foreach (Property tmp in entryset.Properties)
             {
                 // Counts names that contain FileKey or RegKey anywhere, so this is only an
@@ -330,17 +331,13 @@ namespace frc
                 {
                     try
                     {
-                        // Progress is added to itself on every step, so the bar runs ahead and can
-                        // pass 100 within a section.
-                        SetProgress((int)(Progress + percPerSection * totalCalculated / allPropNumber));
+                        SetProgress((int)(sectionProgress + percPerSection * totalCalculated / allPropNumber));
                         if (IsStopped()) break;
-                        // The counter keeps going into the RegKey loop, so the RegKey numbers must
-                        // continue from the last FileKey number.
                         counter++;
                         string realPath = prop.GetMiddlePart();
                         ProccessFileProperty(realPath, prop, excludeListFile, sectionName, catListIssues, checkDefault);
                         totalCalculated++;
-                        SetProgress((int)(Progress + percPerSection * totalCalculated / allPropNumber));
+                        SetProgress((int)(sectionProgress + percPerSection * totalCalculated / allPropNumber));
                     }
                     catch (System.Security.SecurityException e)
                     {
@@ -362,6 +359,8 @@ namespace frc
             }
 
             /* Process all reg keys in section */
+            // RegKeys are numbered from 1, or on from the last FileKey number.
+            if (entryset.FindPropertyByName("RegKey1") != null) counter = 1;
             while ((prop = entryset.FindPropertyByName(string.Format("RegKey{0}", counter))) != null)
             {
                 {
@@ -370,7 +369,7 @@ namespace frc
                     counter++;
                     ProccessRegProperty(prop, excludeListReg, sectionName, catListIssues, checkDefault);
                     totalCalculated++;
-                    SetProgress((int)(Progress + percPerSection * totalCalculated / allPropNumber));
+                    SetProgress((int)(sectionProgress + percPerSection * totalCalculated / allPropNumber));
                 }
             }
         }
@@ -591,32 +590,32 @@ namespace frc
                         ProccessFile(f, excludeList, sectionName, catListIssues, deleteParentIfEmpty);
                     }
                 }
+            }
 
-                /* declared special flag to delete directories inside current */
-                if (recurseFlag)
+            /* declared special flag to delete directories inside current */
+            if (recurseFlag)
+            {
+                try
                 {
-                    try
+                    IEnumerable<string> dirsToDelete = frc.DirectoryExtensions.EnumerateDirectories(path);
+                    foreach (string dirToDelete in dirsToDelete)
                     {
-                        IEnumerable<string> dirsToDelete = frc.DirectoryExtensions.EnumerateDirectories(path);
-                        foreach (string dirToDelete in dirsToDelete)
+                        DirectoryInfo dirDi = new DirectoryInfo(dirToDelete);
+                        UserAccessRights uac = new UserAccessRights(dirDi);
+                        if (uac.canDelete())
                         {
-                            DirectoryInfo dirDi = new DirectoryInfo(dirToDelete);
-                            UserAccessRights uac = new UserAccessRights(dirDi);
-                            if (uac.canDelete())
-                            {
-                                // Subdirectories are added before their contents and marked to
-                                // remove their parent when empty.
-                                ObjectForDelete item = new ObjectForDelete(EObjectType.otFolder, null, dirToDelete, 0, true, true, null, RegistryValueKind.Unknown);
-                                catListIssues.Add(item);
-                            }
-
-                            ProccessFileKeyRecurse(dirToDelete, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, true);
+                            // Subdirectories are added before their contents and marked to
+                            // remove their parent when empty.
+                            ObjectForDelete item = new ObjectForDelete(EObjectType.otFolder, null, dirToDelete, 0, true, true, null, RegistryValueKind.Unknown);
+                            catListIssues.Add(item);
                         }
+
+                        ProccessFileKeyRecurse(dirToDelete, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, true);
                     }
-                    catch (UnauthorizedAccessException )
-                    {
-                        _sLogger.Error("UnauthorizedAccessException: Directory: " + path );
-                    }
+                }
+                catch (UnauthorizedAccessException )
+                {
+                    _sLogger.Error("UnauthorizedAccessException: Directory: " + path );
                 }
             }
         }
@@ -660,6 +659,8 @@ namespace frc
         {
             string path = prop.GetMiddlePart();
             RegistryKey regKey = ProcessShortRegName(ref path);
+            if (regKey == null)
+                return;
 
             // optimization
             if (prop.GetPostfixArray().Count() > 0)
@@ -703,8 +704,6 @@ namespace frc
             
 
 
-            // regKey is null for an unknown hive, and rKey.OpenSubKey then throws; the catch logs
-            // it using rKey.Name.
             ProccessRegPropertyRecurse(regKey, path, excludeList, sectionName, catListIssues, checkDefault, false);
 
         }
@@ -735,6 +734,7 @@ namespace frc
                 ProcessShortRegName(ref tmpStr);
                 if (string.Compare(rKey.Name, tmpStr, true) == 0)
                 {
+                    rKey.Close();
                     return;
                 }
             }
@@ -765,6 +765,7 @@ namespace frc
             catch (Exception )
             {
             }
+            rKey.Close();
         }
 
 
