@@ -416,9 +416,10 @@ namespace intfs
                 // Set before the read, so a corrupt file still counts as scanned and yields 0
                 // rather than -1.
                 _noOneScanning = false;
+                System.IO.FileStream fr = null;
                 try
                 {
-                    System.IO.FileStream fr = new System.IO.FileStream(sFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                    fr = new System.IO.FileStream(sFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                     // The binder limits which types the file may instantiate.
                     bf.Binder = new IssuesBinder();
@@ -430,6 +431,8 @@ namespace intfs
                 }
                 catch (Exception ex)
                 {
+                    if (fr != null)
+                        fr.Close();
                     bFlag = false;
                     System.Console.WriteLine(ex.Message);
                 }

@@ -49,6 +49,7 @@ namespace intfs
                         }
                     }                    
                 }
+                rkModuleOptions.Close();
             }            
 
             return dictResult;
@@ -72,6 +73,7 @@ namespace intfs
                 // storage.
                 rkModuleOptions.SetValue(_moduleType.ToString(), lstValues.ToArray(), Microsoft.Win32.RegistryValueKind.MultiString);
                 result = true;
+                rkModuleOptions.Close();
             }
 
             return result;

@@ -124,8 +124,8 @@ namespace intfs
                 {
                     // The counter lives in the product key, one level above Options, so the key is
                     // passed in explicitly.
-                    RegistryKey rkProduct = Registry.CurrentUser.CreateSubKey(GetProductKeyPath());
-                    iScanCount = GetDWordOption(SCANS_COUNT, 0, rkProduct);
+                    using (RegistryKey rkProduct = Registry.CurrentUser.CreateSubKey(GetProductKeyPath()))
+                        iScanCount = GetDWordOption(SCANS_COUNT, 0, rkProduct);
                 }
                 catch (Exception)
                 {
@@ -134,8 +134,8 @@ namespace intfs
             }
             set
             {
-                RegistryKey rkProduct = Registry.CurrentUser.CreateSubKey(GetProductKeyPath());
-                SetDWordOption(SCANS_COUNT, value, rkProduct);
+                using (RegistryKey rkProduct = Registry.CurrentUser.CreateSubKey(GetProductKeyPath()))
+                    SetDWordOption(SCANS_COUNT, value, rkProduct);
             }
         }
         public static string SrvStatString
@@ -382,6 +382,7 @@ namespace intfs
                 if (rkWantedRegKey != null)
                 {
                     rkWantedRegKey.SetValue(option, value, RegistryValueKind.DWord);
+                    res = true;
                     if (bNeedToClose)
                     {
                         rkWantedRegKey.Close();
@@ -412,6 +413,8 @@ namespace intfs
                     // GetValue returns the stored object, or defaultValue when the name is absent;
                     // Convert.ToInt32 below then turns it into an int.
                     val = rkWantedKey.GetValue(option, defaultValue);
+                    if (regKey == null)
+                        rkWantedKey.Close();
                 }
             }
             catch (Exception)
@@ -449,6 +452,7 @@ namespace intfs
                         // getter returns null.
                         bool[] days = SmallArrayConverter.ConvertToBoolArray(regDaysVal);
                         res = new CScheduleInfo(bIsEnable, scheduleFreq, dailyTime, weeklyTime, days);
+                        rkSchedule.Close();
                     }
                 }
                 catch (Exception)
@@ -476,6 +480,7 @@ namespace intfs
                         rkSchedule.SetValue(OPTIONS_SCHEDULE_WEEKLYTIME, value.WeeklyTime.ToString(), RegistryValueKind.String);
                         string[] days = SmallArrayConverter.ConvertToStringArray(value.Days);
                         rkSchedule.SetValue(OPTIONS_SCHEDULE_DAYS, days, RegistryValueKind.MultiString);
+                        rkSchedule.Close();
                     }
                 }
                 catch (Exception)
@@ -631,6 +636,7 @@ namespace intfs
                     {
                         val = true;
                     }
+                    rkStartUp.Close();
                 }
             }
             catch (Exception)
