@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using intfs;
+using SystemOptimizer.Logic.Cleaner;
 using Xunit;
 
 namespace SystemOptimizer.Tests
@@ -27,6 +28,17 @@ namespace SystemOptimizer.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void ReportCategoryAddsTheSizeAndCountOfEachAdd()
+        {
+            var report = new ReportModuleInfo("m");
+            report.AddCategoryInfo("c", 100);
+            report.AddCategoryInfo("c", 50, 3);
+            ReportCategoryInfo category = report.ListCategores["c"];
+            Assert.Equal(4, category.ItemsCount);
+            Assert.Equal(150, category.Size);
         }
     }
 }

@@ -34,7 +34,8 @@ namespace SystemOptimizer.Logic.Cleaner
             // separate categories.
             if (ListCategores.TryGetValue(categoryName, out reportCategoryInfo))
             {
-                reportCategoryInfo.ItemsCount++;
+                reportCategoryInfo.ItemsCount += itemsCount;
+                reportCategoryInfo.Size += size;
             }
             else
             {
@@ -42,7 +43,7 @@ namespace SystemOptimizer.Logic.Cleaner
                 ListCategores.Add(categoryName,reportCategoryInfo);
             }
             
-            TotalItems++;
+            TotalItems += itemsCount;
             TotalSize += size;
         }
     }
