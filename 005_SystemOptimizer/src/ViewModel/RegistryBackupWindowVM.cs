@@ -9,6 +9,7 @@ using SystemOptimizer.Logic.Cleaner;
 using intfs;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
+using SystemOptimizer.Services;
 
 namespace SystemOptimizer.ViewModel
 {
@@ -159,6 +160,16 @@ namespace SystemOptimizer.ViewModel
 
         void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed backup or restore shows its error, and the window closes without moving
+            // the bar on.
+            if (e.Error != null)
+            {
+                new MessageBoxDialogService().ShowDialog((string)System.Windows.Application.Current.FindResource("RegistryBackupDialog_Title"),
+                                                         e.Error.Message, OwnerWindow, MessageBoxWindowVM.MessageBoxButtons.Ok);
+                CloseCommand.Execute(null);
+                return;
+            }
+
             // Elapsed time since DoWork began, used so the window stays open for at least three
             // seconds.
             int inteval = (int)DateTime.Now.Subtract(_startTime).TotalMilliseconds;
@@ -252,10 +263,11 @@ namespace SystemOptimizer.ViewModel
                 // Values that are present are never overwritten.
                 if ((createdRoot == null) || ((item.Name != string.Empty) && !(createdRoot.GetValueNames().Contains(item.Name))) || ((item.Name == string.Empty) && (createdRoot.GetValue(item.Name) == null) && (item.RegistryValue != null)))
                 {
+                    createdRoot?.Close();
                     createdRoot = root.CreateSubKey(subKey);
                     createdRoot.SetValue(item.Name, item.RegistryValue, item.RegistryValueType);
-                    createdRoot.Close();
                 }
+                createdRoot?.Close();
                 // Restore fills the range 20 to 80. For example, index 5 of 10 gives 20 + 60 × 0.5
                 // = 50.
                 worker.ReportProgress((int)(20 + 60 * ((double)index / (double)result.Count)));
@@ -300,8 +312,12 @@ namespace SystemOptimizer.ViewModel
                     // For a key item, the key path is Path plus Name, and the whole subtree under
                     // it is read.
                     RegistryKey root = Cleaner.GetRoot(string.Format("{0}\\{1}", obj.Path, obj.Name), out newKey);
-                    RegistryKey createdKeys = root.OpenSubKey(newKey);
-                    backup.Issues.AddRange(ReadTrunk(createdKeys));
+                    // A key that is gone since the scan adds nothing.
+                    using (RegistryKey createdKeys = root.OpenSubKey(newKey))
+                    {
+                        if (createdKeys != null)
+                            backup.Issues.AddRange(ReadTrunk(createdKeys));
+                    }
                 }
                 // Backup fills the range 35 to 70, in the same proportion as Restore uses its
                 // range.
@@ -339,8 +355,8 @@ namespace SystemOptimizer.ViewModel
                 // collected.
                 try
                 {
-                    RegistryKey createdKey = root.OpenSubKey(key);
-                    result.AddRange(ReadTrunk(createdKey));
+                    using (RegistryKey createdKey = root.OpenSubKey(key))
+                        result.AddRange(ReadTrunk(createdKey));
                 }
                 catch
                 { }
