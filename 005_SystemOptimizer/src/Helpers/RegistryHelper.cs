@@ -13,7 +13,7 @@ namespace SystemOptimizer.Helpers
 		{
 			RegistrySecurity rs = new RegistrySecurity();
 			var name = Environment.UserDomainName + "\\" + Environment.UserName;
-			RegistryAccessRule rar = new RegistryAccessRule(name, RegistryRights.ExecuteKey, AccessControlType.Allow); 
+			RegistryAccessRule rar = new RegistryAccessRule(name, RegistryRights.FullControl, AccessControlType.Allow); 
 			rs.AddAccessRule(rar);
 			rk.SetAccessControl(rs);
 		}

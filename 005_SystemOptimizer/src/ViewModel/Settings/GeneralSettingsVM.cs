@@ -275,7 +275,8 @@ namespace SystemOptimizer.ViewModel.Settings
                 {
                     // A file that does not load as a ResourceDictionary, or that has no
                     // LanguageName entry, is skipped.
-                    languageResDic = XamlReader.Load(File.Open(languageFile, FileMode.Open)) as ResourceDictionary;
+                    using (var stream = File.OpenRead(languageFile))
+                        languageResDic = XamlReader.Load(stream) as ResourceDictionary;
                     if (languageResDic != null && languageResDic["LanguageName"] != null)
                     {
                         var isoLanguage = System.IO.Path.GetFileNameWithoutExtension(languageFile);
