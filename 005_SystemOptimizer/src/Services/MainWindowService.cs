@@ -189,6 +189,7 @@ namespace SystemOptimizer.Services
             // and the next line throws.
             root = root.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
             var processorInfo = (string) root.GetValue("ProcessorNameString");
+            root.Close();
             return processorInfo;
         }
 

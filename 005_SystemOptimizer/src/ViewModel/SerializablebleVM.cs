@@ -56,22 +56,24 @@ namespace SystemOptimizer.ViewModel
 
         protected void Serialize(string fileName, T backup)
         {
-            var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            var bf = new BinaryFormatter();
-            bf.Serialize(fs, backup);
-            fs.Close();
+            using (var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            {
+                var bf = new BinaryFormatter();
+                bf.Serialize(fs, backup);
+            }
         }
 
         protected T Deserialize(string fileName)
         {
             try
             {
-                var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                var bf = new BinaryFormatter {Binder = new BackupBinder()};
-                var obj = (T) bf.Deserialize(fs);
-                fs.Close();
+                using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    var bf = new BinaryFormatter {Binder = new BackupBinder()};
+                    var obj = (T) bf.Deserialize(fs);
 
-                return obj;
+                    return obj;
+                }
             }
             catch
             {

@@ -31,16 +31,21 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
 
             _mRootElement = new xmlElement("registry");
 
-            foreach (var module in arrModules)
+            try
             {
-                BackupModuleRegistryIssues(module);
+                foreach (var module in arrModules)
+                {
+                    BackupModuleRegistryIssues(module);
+                }
+
+                // Written once after all modules, so every exported entry sits inside a single
+                // registry element.
+                _mRootElement.writeClosingTag(_xmlWriter, -1, false, true);
             }
-
-            // Written once after all modules, so every exported entry sits inside a single
-            // registry element.
-            _mRootElement.writeClosingTag(_xmlWriter, -1, false, true);
-
-            _xmlWriter.close();
+            finally
+            {
+                _xmlWriter.close();
+            }
             return bResult;
         }
 
