@@ -144,15 +144,18 @@ namespace SystemOptimizer.ViewModel
             if (deserializeResult != null)
             {
                 ReportDate = deserializeResult.Date;
-                // Replacing the collections drops the CollectionChanged handlers added in the
-                // constructor, so later edits to these lists no longer update the totals;
-                // UpdateTotalValues is called by hand below for that reason.
+                // The new collections get the constructor's CollectionChanged handler, so later
+                // edits still update the totals; UpdateTotalValues is called by hand below for
+                // the loaded items.
                 DiskCleanerItems =
                     new ObservableCollection<IssueInfoVM>(deserializeResult.DiskCleanerItems.Select(ToIssueInfoVM));
                 PrivacySweeperItems =
                     new ObservableCollection<IssueInfoVM>(deserializeResult.PrivacySweeperItems.Select(ToIssueInfoVM));
                 RegistryFixerItems =
                     new ObservableCollection<IssueInfoVM>(deserializeResult.RegistryFixerItems.Select(ToIssueInfoVM));
+                DiskCleanerItems.CollectionChanged += onItemsCollectionChanged;
+                PrivacySweeperItems.CollectionChanged += onItemsCollectionChanged;
+                RegistryFixerItems.CollectionChanged += onItemsCollectionChanged;
 
                 UpdateTotalValues();
             }

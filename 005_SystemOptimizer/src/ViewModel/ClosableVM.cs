@@ -76,6 +76,8 @@ namespace SystemOptimizer.ViewModel
             }
 
             EnableParent();
+            if (ParentWindow != null)
+                ParentWindow.IsVisibleChanged -= MainWindow_IsVisibleChanged;
         }
 
         private void MainWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e){

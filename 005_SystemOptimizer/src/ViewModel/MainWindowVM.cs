@@ -441,6 +441,8 @@ namespace SystemOptimizer.ViewModel
             // No balloon is shown while there are no outstanding issues.
             if (Service.TotalIssues > 0)
             {
+                // Subscribed once, however many balloons go unclicked.
+                App.TrayIcon.NotifyIcon.BalloonTipClicked -= checkIssuesBaloonClicked;
                 App.TrayIcon.NotifyIcon.BalloonTipClicked += checkIssuesBaloonClicked;
                 App.TrayIcon.NotifyIcon.Tag = "IssueNotification";
                 App.TrayIcon.ShowBalloonTip((string)Application.Current.FindResource("ScanningResultWindow_SystemScanningResultLabel"),

@@ -50,6 +50,7 @@ namespace SystemOptimizer.ViewModel.Settings
                             backup.IsChecked = true;
                         }
                     }
+                    DeselectAllChecked = false;
                     _selectingProcess = false;
                 }
             }
@@ -64,6 +65,7 @@ namespace SystemOptimizer.ViewModel.Settings
                         backup.IsChecked = false;
                     }
                 }
+                SelectAllChecked = false;
                 _selectingProcess = false;
             }
         }
