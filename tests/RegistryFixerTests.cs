@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using intfs;
 using Microsoft.Win32;
 using Xunit;
@@ -25,11 +27,14 @@ namespace SystemOptimizer.Tests
 
     public class RegistryFixerTests : IDisposable
     {
-        private const string ActiveX = "ActiveX and COM objects", SharedDlls = "Shared DLLs", AppPaths = "Application paths", AutoRun = "Startup programs";
+        private const string ActiveX = "ActiveX and COM objects", SharedDlls = "Shared DLLs", AppPaths = "Application paths", AutoRun = "Startup programs", MuiCache = "MUI cache";
+        private const string UnusedExts = "Unused file extensions", EmptyExt = ".so_test_empty";
         private const string Clsid = @"CLSID\{50DE7E57-0000-4000-8000-00000000A001}", ClsidPresent = @"CLSID\{50DE7E57-0000-4000-8000-00000000A002}";
         private const string SharedDllKey = @"Software\Microsoft\Windows\CurrentVersion\SharedDLLs";
         private const string AppPathKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\";
         private const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+        // The second MUI cache location; the first (ShellNoRoam) is absent, as on current systems.
+        private const string MuiKey = @"Software\Classes\Local Settings\Software\Microsoft\Windows\Shell\MuiCache";
         private const string Missing = @"c:\so_missing_test\gone";
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "so_rf_test");
@@ -47,6 +52,7 @@ namespace SystemOptimizer.Tests
 
             Registry.ClassesRoot.CreateSubKey(Clsid + @"\InprocServer32").SetValue("", Missing + ".dll");
             Registry.ClassesRoot.CreateSubKey(ClsidPresent + @"\InprocServer32").SetValue("", _present + ".dll");
+            Registry.ClassesRoot.CreateSubKey(EmptyExt).Close();
             RegistryKey shared = Registry.LocalMachine.CreateSubKey(SharedDllKey);
             shared.SetValue(Missing + "_shared.dll", 1, RegistryValueKind.DWord);
             shared.SetValue(_present + ".dll", 1, RegistryValueKind.DWord);
@@ -55,12 +61,18 @@ namespace SystemOptimizer.Tests
             RegistryKey run = Registry.CurrentUser.CreateSubKey(RunKey);
             run.SetValue("SOTestMissing", "\"" + Missing + ".exe\" /min");
             run.SetValue("SOTestPresent", "\"" + _present + ".exe\" /min");
+            run.SetValue("SOTestIexplore", "IEXPLORE.EXE");
+            RegistryKey mui = Registry.CurrentUser.CreateSubKey(MuiKey);
+            mui.SetValue(Missing + ".exe", "Gone");
+            mui.SetValue(_present + ".exe", "Present");
+            mui.SetValue("LangID", new byte[] { 9, 4 }, RegistryValueKind.Binary);
         }
 
         public void Dispose()
         {
             Registry.ClassesRoot.DeleteSubKeyTree(Clsid, false);
             Registry.ClassesRoot.DeleteSubKeyTree(ClsidPresent, false);
+            Registry.ClassesRoot.DeleteSubKeyTree(EmptyExt, false);
             RegistryKey shared = Registry.LocalMachine.CreateSubKey(SharedDllKey);
             shared.DeleteValue(Missing + "_shared.dll", false);
             shared.DeleteValue(_present + ".dll", false);
@@ -69,6 +81,8 @@ namespace SystemOptimizer.Tests
             RegistryKey run = Registry.CurrentUser.CreateSubKey(RunKey);
             run.DeleteValue("SOTestMissing", false);
             run.DeleteValue("SOTestPresent", false);
+            run.DeleteValue("SOTestIexplore", false);
+            Registry.CurrentUser.DeleteSubKeyTree(MuiKey, false);
             new ModuleOptionsKeeper(ModuleType.RegistryFixer).Save(_savedOptions ?? new Dictionary<string, bool>());
             Directory.Delete(_folder, true);
         }
@@ -112,6 +126,43 @@ namespace SystemOptimizer.Tests
             ObjectForDelete autorun = Assert.Single(Saved(AutoRun), o => o.Name.StartsWith("SOTest"));
             Assert.Equal("SOTestMissing", autorun.Name);
             Assert.Equal(@"HKEY_CURRENT_USER\" + RunKey, autorun.Path, true);
+
+            // Past the last sub-module there is none left to flag.
+            fixer.StopAnalyse();
+        }
+
+        [Fact]
+        public void MuiCacheSecondHiveIsScannedWhenTheFirstIsAbsent()
+        {
+            ModuleRecorder recorder = new ModuleRecorder();
+            rf.RegistryFixer fixer = new rf.RegistryFixer();
+            fixer.SetModuleCallback(recorder);
+            fixer.StartAnalyse();
+
+            Assert.Single(Saved(MuiCache), o => o.Name == Missing + ".exe");
+            Assert.DoesNotContain(Saved(MuiCache), o => o.Name == _present + ".exe");
+        }
+
+        [Fact]
+        public void TurkishCultureStillMatchesNamesWithCapitalI()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                rf.RegistryFixer fixer = new rf.RegistryFixer();
+                fixer.SetModuleCallback(new ModuleRecorder());
+                fixer.StartAnalyse();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            // "LangID" is no path and IEXPLORE is one of the names taken as present.
+            Assert.DoesNotContain(Saved(MuiCache), o => o.Name == "LangID");
+            Assert.DoesNotContain(Saved(AutoRun), o => o.Name == "SOTestIexplore");
+            Assert.Contains(Saved(AutoRun), o => o.Name == "SOTestMissing");
         }
 
         [Fact]
@@ -146,6 +197,22 @@ namespace SystemOptimizer.Tests
             Assert.Equal(0, recorder.Finished);
             // The auto-run sub-module runs first; the stop ends the scan there.
             Assert.Equal(new[] { AutoRun }, recorder.Issues);
+        }
+
+        [Fact]
+        public void StopMissedByTheSubModuleStillEndsTheScan()
+        {
+            rf.RegistryFixer fixer = new rf.RegistryFixer();
+            ModuleRecorder recorder = new ModuleRecorder();
+            recorder.OnIssue = category => { if (category == UnusedExts) fixer.StopAnalyse(); };
+            fixer.SetModuleCallback(recorder);
+            fixer.StartAnalyse();
+
+            // Here the user's FileExts key is absent, so the sub-module may check for the stop no
+            // more after its last extension; the sub-modules after it are not run.
+            Assert.Equal(1, recorder.Stopped);
+            Assert.Equal(UnusedExts, recorder.Issues[recorder.Issues.Count - 1]);
+            Assert.DoesNotContain(AppPaths, recorder.Issues);
         }
 
         [Fact]

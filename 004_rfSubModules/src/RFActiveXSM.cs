@@ -34,27 +34,27 @@ namespace rf.SubModules
                 UserAccessRights uar = new UserAccessRights(_sRootKey);
                 if (uar.canReadKey())
                 {
-                    RegistryKey rkRoot = _sRootKey.OpenSubKey(_sRootHive);
-                    if (rkRoot != null)
+                    using (RegistryKey rkRoot = _sRootKey.OpenSubKey(_sRootHive))
                     {
-                        uar = new UserAccessRights(rkRoot);
-                        if (uar.canReadKey() && uar.canEnumerateSubKeys())
+                        if (rkRoot != null)
                         {
-
-                            string[] cls_ids = rkRoot.GetSubKeyNames();
-                            // One progress step per CLSID, 100 in total.
-                            CalculateProgress(cls_ids.Length, 100);
-                            foreach (string cls in cls_ids)
+                            uar = new UserAccessRights(rkRoot);
+                            if (uar.canReadKey() && uar.canEnumerateSubKeys())
                             {
-                                // A stop is seen only between CLSIDs, so a CLSID's whole subtree
-                                // is finished first.
-                                CheckStopped();
-                                ProcessKey(_sRootHive, cls);
-                                ProgressItemProcessed();
+
+                                string[] cls_ids = rkRoot.GetSubKeyNames();
+                                // One progress step per CLSID, 100 in total.
+                                CalculateProgress(cls_ids.Length, 100);
+                                foreach (string cls in cls_ids)
+                                {
+                                    // A stop is seen only between CLSIDs, so a CLSID's whole subtree
+                                    // is finished first.
+                                    CheckStopped();
+                                    ProcessKey(_sRootHive, cls);
+                                    ProgressItemProcessed();
+                                }
                             }
                         }
-
-                        rkRoot.Close();
                     }
                 }
             }
@@ -77,7 +77,9 @@ namespace rf.SubModules
             try
             {
                 // Rights are checked on a read-only handle before the key is opened writable.
-                UserAccessRights uar = new UserAccessRights(_sRootKey.OpenSubKey(hive, false));
+                UserAccessRights uar;
+                using (RegistryKey rkRead = _sRootKey.OpenSubKey(hive, false))
+                    uar = new UserAccessRights(rkRead);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _sRootKey.OpenSubKey(hive, true))
@@ -89,7 +91,7 @@ namespace rf.SubModules
                             {
 
 
-                                if ((key.ToLower().Equals(_sLocalServer)) || (key.ToLower().Equals(_sInprocServer)))
+                                if ((key.ToLowerInvariant().Equals(_sLocalServer)) || (key.ToLowerInvariant().Equals(_sInprocServer)))
                                 {
                                     string defVal = GetStringRegValue(rk, "");
                                     if (defVal != null)

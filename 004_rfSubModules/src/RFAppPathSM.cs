@@ -33,19 +33,18 @@ namespace rf.SubModules
                 UserAccessRights uar = new UserAccessRights(_mKeyRoot);
                 if (uar.canReadKey() && uar.canEnumerateSubKeys())
                 {
-                    RegistryKey rkAppRam = _mKeyRoot.OpenSubKey(_HKLMHive, false);
-
-                    if (rkAppRam != null)
+                    using (RegistryKey rkAppRam = _mKeyRoot.OpenSubKey(_HKLMHive, false))
                     {
-                        string[] apps = rkAppRam.GetSubKeyNames();
-                        for (int i = 0; i < apps.Length; i++)
+                        if (rkAppRam != null)
                         {
-                            ProcessSubkey(_HKLMHive + "\\" + apps[i]);
+                            string[] apps = rkAppRam.GetSubKeyNames();
+                            for (int i = 0; i < apps.Length; i++)
+                            {
+                                ProcessSubkey(_HKLMHive + "\\" + apps[i]);
 
-                            CheckStopped();
+                                CheckStopped();
+                            }
                         }
-
-                        rkAppRam.Close();
                     }
                 }
             }
@@ -58,7 +57,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar = new UserAccessRights(_mKeyRoot.OpenSubKey(subkey, false));
+                UserAccessRights uar;
+                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey, false))
+                    uar = new UserAccessRights(rkRead);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _mKeyRoot.OpenSubKey(subkey, true))

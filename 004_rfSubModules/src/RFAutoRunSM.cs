@@ -45,33 +45,36 @@ namespace rf.SubModules
                     {
                         // The key is reopened read-only and its rights are checked first; only
                         // after that is it opened for writing.
-                        rights = new UserAccessRights(rkRoot.OpenSubKey(currHive, false));
+                        using (RegistryKey rkRead = rkRoot.OpenSubKey(currHive, false))
+                            rights = new UserAccessRights(rkRead);
                         if (rights.canReadKey() && rights.canWriteKey())
                         {
                             // OpenSubKey returns null for a missing hive, which simply skips it.
-                            RegistryKey key  = rkRoot.OpenSubKey(currHive, true);
-                            if (key != null)
+                            using (RegistryKey key = rkRoot.OpenSubKey(currHive, true))
                             {
-                                UserAccessRights ru = new UserAccessRights(key);
-                                if (ru.canEnumerateSubKeys() && ru.canReadKey())
+                                if (key != null)
                                 {
-                                    String[] valueNames = key.GetValueNames();
-                                    foreach (String vn in valueNames)
+                                    UserAccessRights ru = new UserAccessRights(key);
+                                    if (ru.canEnumerateSubKeys() && ru.canReadKey())
                                     {
-                                        this.CheckStopped();
-                                        // A failure on one value is swallowed so the remaining
-                                        // values of the same key are still checked.
-                                        try
+                                        String[] valueNames = key.GetValueNames();
+                                        foreach (String vn in valueNames)
                                         {
-                                            // Non-string values come back as null and are skipped.
-                                            String valueValue = GetStringRegValue(key, vn);
-                                            if (valueValue != null)
+                                            this.CheckStopped();
+                                            // A failure on one value is swallowed so the remaining
+                                            // values of the same key are still checked.
+                                            try
                                             {
-                                                String filePath = this.GetFilePath(valueValue);
-                                                this.CheckFileExist(filePath, rkRoot, currHive, vn, valueValue, key.GetValueKind(vn));
+                                                // Non-string values come back as null and are skipped.
+                                                String valueValue = GetStringRegValue(key, vn);
+                                                if (valueValue != null)
+                                                {
+                                                    String filePath = this.GetFilePath(valueValue);
+                                                    this.CheckFileExist(filePath, rkRoot, currHive, vn, valueValue, key.GetValueKind(vn));
+                                                }
                                             }
+                                            catch (Exception) { }
                                         }
-                                        catch (Exception) { }
                                     }
                                 }
                             }

@@ -63,7 +63,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar = new UserAccessRights(_rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, false));
+                UserAccessRights uar;
+                using (RegistryKey rkRead = _rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, false))
+                    uar = new UserAccessRights(rkRead);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, true))

@@ -19,8 +19,8 @@ namespace rf.SubModules
 
 
         /// <summary>
-        /// Value data is either a full path under System32 or SysWOW64, or a bare name taken
-        /// relative to System32. Only SecurityException is caught, so a stop leaves the method. No
+        /// Value data is either a full path, taken as it is, or a bare name taken relative to
+        /// System32. Only SecurityException is caught, so a stop leaves the method. No
         /// progress steps are sent before Start sets 100.
         /// </summary>
         protected override void StartAnalyze()
@@ -31,7 +31,8 @@ namespace rf.SubModules
             {
                 try
                 {
-                    uar = new UserAccessRights(rk.OpenSubKey(_sDriversKey, false));
+                    using (RegistryKey rkRead = rk.OpenSubKey(_sDriversKey, false))
+                        uar = new UserAccessRights(rkRead);
                     if (uar.canReadKey() && uar.canWriteKey())
                     {
                         using (RegistryKey rkDrivers = rk.OpenSubKey(_sDriversKey, true))
@@ -47,7 +48,7 @@ namespace rf.SubModules
                                     if (driverValue != null)
                                     {
                                         string checkPath = null;
-                                        if (driverValue.StartsWith(driversFolder) || driverValue.StartsWith(GetDriversFolder(true)))
+                                        if (Path.IsPathRooted(driverValue))
                                         {
                                             checkPath = driverValue;
                                         }

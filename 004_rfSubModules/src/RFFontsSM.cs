@@ -19,7 +19,8 @@ namespace rf.SubModules
 
         /// <summary>
         /// Value data is taken as a file name inside the Windows Fonts folder: "a.ttf" becomes
-        /// C:\Windows\Fonts\a.ttf. Only SecurityException is caught, so a stop leaves the method.
+        /// C:\Windows\Fonts\a.ttf; a full path is taken as it is. Only SecurityException is caught,
+        /// so a stop leaves the method.
         /// </summary>
         protected override void StartAnalyze()
         {
@@ -29,7 +30,8 @@ namespace rf.SubModules
             {
                 try
                 {
-                    uar = new UserAccessRights(rk.OpenSubKey(_sFontsKey, false));
+                    using (RegistryKey rkRead = rk.OpenSubKey(_sFontsKey, false))
+                        uar = new UserAccessRights(rkRead);
                     if (uar.canReadKey() && uar.canWriteKey())
                     {
                         using (RegistryKey rkFonts = rk.OpenSubKey(_sFontsKey, true))
@@ -44,7 +46,7 @@ namespace rf.SubModules
                                     string fontsValue = GetStringRegValue(rkFonts, val);
                                     if (fontsValue != null)
                                     {
-                                        string checkPath = fontsFolder + "\\" + fontsValue;
+                                        string checkPath = Path.IsPathRooted(fontsValue) ? fontsValue : fontsFolder + "\\" + fontsValue;
                                         CheckFileExist(checkPath, rk, _sFontsKey, val, fontsValue, rkFonts.GetValueKind(val));
                                     }
                                 }

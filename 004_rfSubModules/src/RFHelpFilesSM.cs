@@ -43,8 +43,10 @@ namespace rf.SubModules
                 {
                     try
                     {
-                        uar = new UserAccessRights(rk.OpenSubKey(hive, false));
-                        if (uar.canReadKey() && uar.canWriteKey())
+                        UserAccessRights hiveUar;
+                        using (RegistryKey rkRead = rk.OpenSubKey(hive, false))
+                            hiveUar = new UserAccessRights(rkRead);
+                        if (hiveUar.canReadKey() && hiveUar.canWriteKey())
                         {
                             using (RegistryKey rkHF = rk.OpenSubKey(hive, true))
                             {

@@ -39,37 +39,37 @@ namespace rf.SubModules
                 UserAccessRights uar = new UserAccessRights(_sRootKey);
                 if (uar.canReadKey() && uar.canEnumerateSubKeys())
                 {
-                    RegistryKey rkInstallFolders = _sRootKey.OpenSubKey(_sInstallFoldersHive, false);
-                    if (rkInstallFolders != null)
+                    using (RegistryKey rkInstallFolders = _sRootKey.OpenSubKey(_sInstallFoldersHive, false))
                     {
-                        uar = new UserAccessRights(rkInstallFolders);
-                        if (uar.canReadKey())
+                        if (rkInstallFolders != null)
                         {
-                            // Each value name here is itself a folder path. The name is checked,
-                            // not the data.
-                            string[] values = rkInstallFolders.GetValueNames();
-
-                            mProgressDelta = 1;
-                            CalculateProgress(values.Length, 100);
-
-                            for (int i = 0; i < values.Length; i++)
+                            uar = new UserAccessRights(rkInstallFolders);
+                            if (uar.canReadKey())
                             {
-                                CheckStopped();
-                                try
-                                {
-                                    CheckFolderExist(values[i], _sRootKey, _sInstallFoldersHive,
-                                        values[i], rkInstallFolders.GetValue(values[i]), rkInstallFolders.GetValueKind(values[i]));
+                                // Each value name here is itself a folder path. The name is checked,
+                                // not the data.
+                                string[] values = rkInstallFolders.GetValueNames();
 
-                                    // An item whose check throws does not advance progress.
-                                    ProgressItemProcessed();
-                                }
-                                catch (System.Exception)
+                                mProgressDelta = 1;
+                                CalculateProgress(values.Length, 100);
+
+                                for (int i = 0; i < values.Length; i++)
                                 {
+                                    CheckStopped();
+                                    try
+                                    {
+                                        CheckFolderExist(values[i], _sRootKey, _sInstallFoldersHive,
+                                            values[i], rkInstallFolders.GetValue(values[i]), rkInstallFolders.GetValueKind(values[i]));
+
+                                        // An item whose check throws does not advance progress.
+                                        ProgressItemProcessed();
+                                    }
+                                    catch (System.Exception)
+                                    {
+                                    }
                                 }
                             }
                         }
-
-                        rkInstallFolders.Close();
                     }
                 }
             }
@@ -91,7 +91,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar = new UserAccessRights(_sRootKey.OpenSubKey(_sUninstallFoldersHive, false));
+                UserAccessRights uar;
+                using (RegistryKey rkRead = _sRootKey.OpenSubKey(_sUninstallFoldersHive, false))
+                    uar = new UserAccessRights(rkRead);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rkNullSharedDlls = _sRootKey.OpenSubKey(_sUninstallFoldersHive, true))

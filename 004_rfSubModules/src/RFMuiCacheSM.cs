@@ -34,8 +34,10 @@ namespace rf.SubModules
                 {
                     try
                     {
-                        uar = new UserAccessRights(rk.OpenSubKey(hive, false));
-                        if (uar.canReadKey() && uar.canWriteKey())
+                        UserAccessRights hiveUar;
+                        using (RegistryKey rkRead = rk.OpenSubKey(hive, false))
+                            hiveUar = new UserAccessRights(rkRead);
+                        if (hiveUar.canReadKey() && hiveUar.canWriteKey())
                         {
                             using (RegistryKey rkMui = rk.OpenSubKey(hive, true))
                             {
@@ -52,7 +54,7 @@ namespace rf.SubModules
                                         CheckStopped();
                                         try
                                         {
-                                            string keyValShort = keyVal.ToLower();
+                                            string keyValShort = keyVal.ToLowerInvariant();
                                             // Names starting with "@" or "langid" are not checked
                                             // as paths.
                                             if (!keyValShort.StartsWith("@") && !keyValShort.StartsWith("langid"))

@@ -35,29 +35,29 @@ namespace rf.SubModules
                 UserAccessRights rights = new UserAccessRights(root);
                 if (rights.canReadKey())
                 {
-                    RegistryKey key = root.OpenSubKey(_sHKLMHSoftwareHive, false);
-                    if (key != null)
+                    using (RegistryKey key = root.OpenSubKey(_sHKLMHSoftwareHive, false))
                     {
-                        rights = new UserAccessRights(key);
-                        if (rights.canReadKey() && rights.canEnumerateSubKeys())
+                        if (key != null)
                         {
-                            String[] subkeys = key.GetSubKeyNames();
-                            // Spreads the next 33 percent over the top-level subkeys; zero subkeys
-                            // leaves nothing to step through.
-                            CalculateProgress(subkeys.Length, 33);
-                            foreach (String subkey in subkeys)
+                            rights = new UserAccessRights(key);
+                            if (rights.canReadKey() && rights.canEnumerateSubKeys())
                             {
-                                this.CheckStopped();
-                                this.ProcessSoftwareKey(root, _sHKLMHSoftwareHive + @"\" + subkey);
-                                this.ProgressItemProcessed();
+                                String[] subkeys = key.GetSubKeyNames();
+                                // Spreads the next 33 percent over the top-level subkeys; zero subkeys
+                                // leaves nothing to step through.
+                                CalculateProgress(subkeys.Length, 33);
+                                foreach (String subkey in subkeys)
+                                {
+                                    this.CheckStopped();
+                                    this.ProcessSoftwareKey(root, _sHKLMHSoftwareHive + @"\" + subkey);
+                                    this.ProgressItemProcessed();
+                                }
                             }
                         }
-                        // Closed only when the key was opened; a SecurityException skips the close
-                        // and ends this root's scan.
-                        key.Close();
                     }
                 }
             }
+            // A SecurityException ends this root's scan.
             catch (System.Security.SecurityException) { }
         }
 
@@ -69,7 +69,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights = new UserAccessRights(root.OpenSubKey(subkey, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = root.OpenSubKey(subkey, false))
+                    rights = new UserAccessRights(rkRead);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = root.OpenSubKey(subkey, true);
@@ -100,34 +102,37 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights = new UserAccessRights(_keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = _keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, false))
+                    rights = new UserAccessRights(rkRead);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
-                    RegistryKey key = _keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, true);
-                    if (key != null)
+                    using (RegistryKey key = _keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, true))
                     {
-                        rights = new UserAccessRights(key);
-                        if (rights.canReadKey())
+                        if (key != null)
                         {
-                            string[] valueNames = key.GetValueNames();
-                            // The remaining share is passed as 50 rather than 34.
-                            CalculateProgress(valueNames.Length, 50);
-                            
-                            string curRule;
-                            foreach (string valName in valueNames)
+                            rights = new UserAccessRights(key);
+                            if (rights.canReadKey())
                             {
-                                this.CheckStopped();
-                                curRule = GetStringRegValue(key, valName);
-                                // Empty or non-string rules are skipped and do not advance
-                                // per-item progress.
-                                if (!String.IsNullOrEmpty(curRule))
+                                string[] valueNames = key.GetValueNames();
+                                // The remaining 34 percent is spread over the rules.
+                                CalculateProgress(valueNames.Length, 34);
+                            
+                                string curRule;
+                                foreach (string valName in valueNames)
                                 {
-                                    this.ProcessFirewallRule(valName, curRule, key.GetValueKind(valName));
-                                    this.ProgressItemProcessed();
+                                    this.CheckStopped();
+                                    curRule = GetStringRegValue(key, valName);
+                                    // Empty or non-string rules are skipped and do not advance
+                                    // per-item progress.
+                                    if (!String.IsNullOrEmpty(curRule))
+                                    {
+                                        this.ProcessFirewallRule(valName, curRule, key.GetValueKind(valName));
+                                        this.ProgressItemProcessed();
+                                    }
                                 }
                             }
                         }
-                        key.Close();
                     }
                 }
             }

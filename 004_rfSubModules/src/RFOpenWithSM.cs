@@ -41,37 +41,38 @@ namespace rf.SubModules
             Boolean finded = false;
             try
             {
-                RegistryKey key = _rkRoot.OpenSubKey(subkey, false);
-                if (key != null)
+                using (RegistryKey key = _rkRoot.OpenSubKey(subkey, false))
                 {
-                    UserAccessRights rights = new UserAccessRights(key);
-                    if (rights.canReadKey())
+                    if (key != null)
                     {
-                        System.String[] subKeyNames = key.GetSubKeyNames();
-                        foreach (String skn in subKeyNames)
+                        UserAccessRights rights = new UserAccessRights(key);
+                        if (rights.canReadKey())
                         {
-                            this.CheckStopped();
-                            String lowerString = skn.ToLower();
-                            // Registry key names are case-insensitive, so the comparison is done
-                            // in lower case.
-                            if (lowerString.Equals("shell"))
+                            System.String[] subKeyNames = key.GetSubKeyNames();
+                            foreach (String skn in subKeyNames)
                             {
-                                this.ProcessShellFolder(subkey + @"\" + skn);
-                                finded = true;
-                            }
-                            else
-                            {
-                                // A false result from the subtree overwrites the flag and the loop
-                                // continues with the next sibling.
-                                finded = this.FindShellFolder(subkey + @"\" + skn);
-                            }
+                                this.CheckStopped();
+                                String lowerString = skn.ToLower();
+                                // Registry key names are case-insensitive, so the comparison is done
+                                // in lower case.
+                                if (lowerString.Equals("shell"))
+                                {
+                                    this.ProcessShellFolder(subkey + @"\" + skn);
+                                    finded = true;
+                                }
+                                else
+                                {
+                                    // A false result from the subtree overwrites the flag and the loop
+                                    // continues with the next sibling.
+                                    finded = this.FindShellFolder(subkey + @"\" + skn);
+                                }
 
-                            if (finded)
-                            {
-                                break;
+                                if (finded)
+                                {
+                                    break;
+                                }
                             }
                         }
-                        key.Close();
                     }
                 }
             }
@@ -85,36 +86,40 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights = new UserAccessRights(_rkRoot.OpenSubKey(keyPath, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = _rkRoot.OpenSubKey(keyPath, false))
+                    rights = new UserAccessRights(rkRead);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
-                    RegistryKey key = _rkRoot.OpenSubKey(keyPath, true);
-                    // Rights here are still those of the read-only handle, not of the writable
-                    // key.
-                    if (rights.canReadKey() && rights.canEnumerateSubKeys() && key != null)
+                    using (RegistryKey key = _rkRoot.OpenSubKey(keyPath, true))
                     {
-                        String[] commandExecuters = key.GetSubKeyNames();
-                        foreach (String ce in commandExecuters)
+                        // Rights here are still those of the read-only handle, not of the writable
+                        // key.
+                        if (rights.canReadKey() && rights.canEnumerateSubKeys() && key != null)
                         {
-                            this.CheckStopped();
-                            RegistryKey ceKey = key.OpenSubKey(ce + @"\Command", false);
-                            if (ceKey != null && new UserAccessRights(ceKey).canReadKey())
+                            String[] commandExecuters = key.GetSubKeyNames();
+                            foreach (String ce in commandExecuters)
                             {
-                                // An empty name reads the key's default value, which holds the
-                                // command line.
-                                string ceValue = GetStringRegValue(ceKey, "");
-                                if (ceValue != null)
+                                this.CheckStopped();
+                                using (RegistryKey ceKey = key.OpenSubKey(ce + @"\Command", false))
                                 {
-                                    String filePath = GetFilePath(ceValue);
-                                    // The reported key is the whole verb key, not the Command
-                                    // value.
-                                    this.CheckFileExist(filePath, _rkRoot, (keyPath + @"\" + ce), null, null,
-                                        RegistryValueKind.Unknown);
+                                    if (ceKey != null && new UserAccessRights(ceKey).canReadKey())
+                                    {
+                                        // An empty name reads the key's default value, which holds the
+                                        // command line.
+                                        string ceValue = GetStringRegValue(ceKey, "");
+                                        if (ceValue != null)
+                                        {
+                                            String filePath = GetFilePath(ceValue);
+                                            // The reported key is the whole verb key, not the Command
+                                            // value.
+                                            this.CheckFileExist(filePath, _rkRoot, (keyPath + @"\" + ce), null, null,
+                                                RegistryValueKind.Unknown);
+                                        }
+                                    }
                                 }
-                                ceKey.Close();
                             }
                         }
-                        key.Close();
                     }
                 }
             }

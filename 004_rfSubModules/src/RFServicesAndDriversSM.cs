@@ -25,22 +25,23 @@ namespace rf.SubModules
                 // access separately.
                 if (rights.canReadKey()) { // !! на полный доступ не проверяем — нужно только читать ключи
                     // The variable name refers to fonts but the key is the services list.
-                    RegistryKey fontsKey = _mKeyRoot.OpenSubKey(_sHKLMHive, false);
-                    if (fontsKey != null)
+                    using (RegistryKey fontsKey = _mKeyRoot.OpenSubKey(_sHKLMHive, false))
                     {
-                        rights = new UserAccessRights(fontsKey);
-                        if (rights.canReadKey() && rights.canEnumerateSubKeys())
+                        if (fontsKey != null)
                         {
-                            String[] subkeys = fontsKey.GetSubKeyNames();
-                            CalculateProgress(subkeys.Length, 100);
-                            foreach (String subkey in subkeys)
+                            rights = new UserAccessRights(fontsKey);
+                            if (rights.canReadKey() && rights.canEnumerateSubKeys())
                             {
-                                this.CheckStopped();
-                                this.ProcessKey(_sHKLMHive + @"\" + subkey);
-                                this.ProgressItemProcessed();
+                                String[] subkeys = fontsKey.GetSubKeyNames();
+                                CalculateProgress(subkeys.Length, 100);
+                                foreach (String subkey in subkeys)
+                                {
+                                    this.CheckStopped();
+                                    this.ProcessKey(_sHKLMHive + @"\" + subkey);
+                                    this.ProgressItemProcessed();
+                                }
                             }
                         }
-                        fontsKey.Close();
                     }
                 }
             }
@@ -51,7 +52,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights = new UserAccessRights(_mKeyRoot.OpenSubKey(subkey, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey, false))
+                    rights = new UserAccessRights(rkRead);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = _mKeyRoot.OpenSubKey(subkey, true);

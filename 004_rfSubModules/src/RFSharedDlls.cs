@@ -24,22 +24,30 @@ namespace rf.SubModules
                 // нужно только читать раздел а становится доступным писать в него
                 try
                 {
-                    rights = new UserAccessRights(root.OpenSubKey(_sSharedDllKey, false));
+                    using (RegistryKey rkRead = root.OpenSubKey(_sSharedDllKey, false))
+                        rights = new UserAccessRights(rkRead);
                     if (rights.canReadKey() && rights.canWriteKey())
                     {
-                        RegistryKey key = root.OpenSubKey(_sSharedDllKey, true);
-                        if (key != null)
+                        using (RegistryKey key = root.OpenSubKey(_sSharedDllKey, true))
                         {
-                            // No per-value progress is reported here; the bar moves only between
-                            // sub-modules.
-                            String[] valueNames = key.GetValueNames();
-
-                            foreach (String vn in valueNames)
+                            if (key != null)
                             {
-                                this.CheckStopped();
-                                // In SharedDLLs the value name itself is the file path, while the
-                                // value holds a reference count.
-                                this.CheckFileExist(vn, root, _sSharedDllKey, vn, key.GetValue(vn), key.GetValueKind(vn));
+                                // No per-value progress is reported here; the bar moves only between
+                                // sub-modules.
+                                String[] valueNames = key.GetValueNames();
+
+                                foreach (String vn in valueNames)
+                                {
+                                    this.CheckStopped();
+                                    // In SharedDLLs the value name itself is the file path, while the
+                                    // value holds a reference count. A failure on one value is
+                                    // swallowed so the remaining values are still checked.
+                                    try
+                                    {
+                                        this.CheckFileExist(vn, root, _sSharedDllKey, vn, key.GetValue(vn), key.GetValueKind(vn));
+                                    }
+                                    catch (Exception) { }
+                                }
                             }
                         }
                     }

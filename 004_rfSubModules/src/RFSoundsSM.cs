@@ -22,22 +22,23 @@ namespace rf.SubModules
                 UserAccessRights rights = new UserAccessRights(_sKeyRoot);
                 if (rights.canReadKey())
                 { // !! на полный доступ не проверяем — нужно только читать ключи
-                    RegistryKey soundKey = _sKeyRoot.OpenSubKey(_sHKCUHive, false);
-                    if (soundKey != null)
+                    using (RegistryKey soundKey = _sKeyRoot.OpenSubKey(_sHKCUHive, false))
                     {
-                        rights = new UserAccessRights(soundKey);
-                        if (rights.canReadKey() && rights.canEnumerateSubKeys())
+                        if (soundKey != null)
                         {
-                            String[] subkeys = soundKey.GetSubKeyNames();
-                            CalculateProgress(subkeys.Length, 100);
-                            foreach (String subkey in subkeys)
+                            rights = new UserAccessRights(soundKey);
+                            if (rights.canReadKey() && rights.canEnumerateSubKeys())
                             {
-                                this.CheckStopped();
-                                this.ProcessKey(_sHKCUHive, subkey);
-                                this.ProgressItemProcessed();
+                                String[] subkeys = soundKey.GetSubKeyNames();
+                                CalculateProgress(subkeys.Length, 100);
+                                foreach (String subkey in subkeys)
+                                {
+                                    this.CheckStopped();
+                                    this.ProcessKey(_sHKCUHive, subkey);
+                                    this.ProgressItemProcessed();
+                                }
                             }
                         }
-                        soundKey.Close();
                     }
                 }
             }
@@ -49,36 +50,39 @@ namespace rf.SubModules
             String subkey = parent + @"\" + keyName;
             try
             {
-                UserAccessRights rights = new UserAccessRights(_sKeyRoot.OpenSubKey(subkey, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = _sKeyRoot.OpenSubKey(subkey, false))
+                    rights = new UserAccessRights(rkRead);
                 // Enumerate rights are required because leaf detection depends on listing subkeys.
                 if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
                 {
-                    RegistryKey key = _sKeyRoot.OpenSubKey(subkey, true);
-                    if (key != null)
+                    using (RegistryKey key = _sKeyRoot.OpenSubKey(subkey, true))
                     {
-                        String[] subkeys = key.GetSubKeyNames();
-                        // Only leaf keys are checked, since only leaves carry a sound file in
-                        // their default value.
-                        if (subkeys.Length > 0)
+                        if (key != null)
                         {
-                            foreach (String sk in subkeys)
+                            String[] subkeys = key.GetSubKeyNames();
+                            // Only leaf keys are checked, since only leaves carry a sound file in
+                            // their default value.
+                            if (subkeys.Length > 0)
                             {
-                                this.CheckStopped();
-                                this.ProcessKey(subkey, sk);
+                                foreach (String sk in subkeys)
+                                {
+                                    this.CheckStopped();
+                                    this.ProcessKey(subkey, sk);
+                                }
+                            }
+                            else
+                            {
+                                // These scheme names are skipped even as leaves and are never
+                                // reported.
+                                if (!keyName.ToLower().Equals(".current")
+                                    && !keyName.ToLower().Equals(".modified")
+                                    && !keyName.ToLower().Equals(".default"))
+                                {
+                                    this.CheckKey(subkey);
+                                }
                             }
                         }
-                        else
-                        {
-                            // These scheme names are skipped even as leaves and are never
-                            // reported.
-                            if (!keyName.ToLower().Equals(".current")
-                                && !keyName.ToLower().Equals(".modified")
-                                && !keyName.ToLower().Equals(".default"))
-                            {
-                                this.CheckKey(subkey);
-                            }
-                        }
-                        key.Close();
                     }
                 }
             }

@@ -33,36 +33,37 @@ namespace rf.SubModules
                     UserAccessRights rights = new UserAccessRights(_mKeyRoot);
                     if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
                     {
-                        RegistryKey key = _mKeyRoot.OpenSubKey(_HKCR[i], false);
-                        if (key != null)
+                        using (RegistryKey key = _mKeyRoot.OpenSubKey(_HKCR[i], false))
                         {
-                            rights = new UserAccessRights(key);
-                            if (rights.canReadKey()
-                                && rights.canEnumerateSubKeys())
+                            if (key != null)
                             {
-                                string[] subKeys = key.GetSubKeyNames();
-                                mProgressDelta = 1;
-                                // Steps the bar once per chunk of subkeys. Example: 5000
-                                // interfaces with hkcrProgress 100 give 50, so one step every 50
-                                // keys; small lists still use at least 1 so the modulo never
-                                // divides by zero.
-                                int startValue = Math.Max(1, subKeys.Length / (hkcrProgress));
-                                for (int j = 0; j < subKeys.Length; j++)
+                                rights = new UserAccessRights(key);
+                                if (rights.canReadKey()
+                                    && rights.canEnumerateSubKeys())
                                 {
-                                    this.CheckStopped();
-
-                                    this.ProcessKeyForTypeLib(_HKCR[i] + @"\" + subKeys[j]);
-
-                                    if ((j + 1) % startValue == 0)
+                                    string[] subKeys = key.GetSubKeyNames();
+                                    mProgressDelta = 1;
+                                    // Steps the bar once per chunk of subkeys. Example: 5000
+                                    // interfaces with hkcrProgress 100 give 50, so one step every 50
+                                    // keys; small lists still use at least 1 so the modulo never
+                                    // divides by zero.
+                                    int startValue = Math.Max(1, subKeys.Length / (hkcrProgress));
+                                    for (int j = 0; j < subKeys.Length; j++)
                                     {
-                                        this.UpdateProgress(0);
+                                        this.CheckStopped();
+
+                                        this.ProcessKeyForTypeLib(_HKCR[i] + @"\" + subKeys[j]);
+
+                                        if ((j + 1) % startValue == 0)
+                                        {
+                                            this.UpdateProgress(0);
+                                        }
                                     }
                                 }
+                                // Snaps progress to the exact boundary for this entry after the
+                                // per-chunk steps.
+                                this.UpdateProgress((i + 1) * hkcrProgress);
                             }
-                            key.Close();
-                            // Snaps progress to the exact boundary for this entry after the
-                            // per-chunk steps.
-                            this.UpdateProgress((i + 1) * hkcrProgress);
                         }
                     }
                 }
@@ -76,7 +77,9 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights = new UserAccessRights(_mKeyRoot.OpenSubKey(subkey + @"\" + _sTypeLibKeyName, false));
+                UserAccessRights rights;
+                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey + @"\" + _sTypeLibKeyName, false))
+                    rights = new UserAccessRights(rkRead);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = _mKeyRoot.OpenSubKey(subkey + @"\" + _sTypeLibKeyName, true);

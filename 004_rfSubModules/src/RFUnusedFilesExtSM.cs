@@ -20,7 +20,8 @@ namespace rf.SubModules
             base.Init();
             // Each of the two phases adds this delta through UpdateProgress.
             this.mProgressDelta = 2;
-            this._mClassesRootExts = new System.Collections.Hashtable();
+            // Registry names ignore case, so the set does too.
+            this._mClassesRootExts = new System.Collections.Hashtable(StringComparer.OrdinalIgnoreCase);
         }
 
         protected override void StartAnalyze()
@@ -49,11 +50,16 @@ namespace rf.SubModules
 						// end the whole HKCR pass.
 						_mClassesRootExts.Add(subkey, "");
 						// Only the first empty extension branch counts; any value anywhere beneath
-						// keeps the key.
-						if (this.GetRecursivellyValuesCount(hkcrKey, subkey) == 0)
+						// keeps the key. A failure on one extension is swallowed so the remaining
+						// extensions still enter the set.
+						try
 						{
-							this.ValueForDelete(root, subkey, null, null, RegistryValueKind.Unknown);
+							if (this.GetRecursivellyValuesCount(hkcrKey, subkey) == 0)
+							{
+								this.ValueForDelete(root, subkey, null, null, RegistryValueKind.Unknown);
+							}
 						}
+						catch (Exception) { }
 					}
 				}
 			}
@@ -68,21 +74,22 @@ namespace rf.SubModules
             {
                 try
                 {
-                    RegistryKey key = root.OpenSubKey(_HKCUHive, false);
-                    if (key != null)
+                    using (RegistryKey key = root.OpenSubKey(_HKCUHive, false))
                     {
-                        String[] subkeys = key.GetSubKeyNames();
-                        foreach (String subkey in subkeys)
+                        if (key != null)
                         {
-                            this.CheckStopped();
-                            if (!_mClassesRootExts.Contains(subkey))
+                            String[] subkeys = key.GetSubKeyNames();
+                            foreach (String subkey in subkeys)
                             {
-                                // Goes straight to the callback with the root name, bypassing the
-                                // base ValueForDelete.
-                                _mCallback.ValueForDelete(root.Name, @_HKCUHive + @"\" + subkey, null, null, RegistryValueKind.Unknown);
+                                this.CheckStopped();
+                                if (!_mClassesRootExts.Contains(subkey))
+                                {
+                                    // Goes straight to the callback with the root name, bypassing the
+                                    // base ValueForDelete.
+                                    _mCallback.ValueForDelete(root.Name, @_HKCUHive + @"\" + subkey, null, null, RegistryValueKind.Unknown);
+                                }
                             }
                         }
-                        key.Close();
                     }
                 }
                 catch (System.Security.SecurityException) { }
@@ -106,27 +113,29 @@ namespace rf.SubModules
                 try
                 {
                     // открываем заново, так как нужно считать только поля в корневом которые не считываются только с корневого
-                    rights = new UserAccessRights(root.OpenSubKey(subkey, false));
+                    using (RegistryKey rkRead = root.OpenSubKey(subkey, false))
+                        rights = new UserAccessRights(rkRead);
                     if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
                     {
-                        RegistryKey key = root.OpenSubKey(subkey, true);
-                        if (key != null)
+                        using (RegistryKey key = root.OpenSubKey(subkey, true))
                         {
-                            count += key.ValueCount;
-                            if (count == 0)
+                            if (key != null)
                             {
-                                String[] subkeys = key.GetSubKeyNames();
-                                foreach (String subk in subkeys)
+                                count += key.ValueCount;
+                                if (count == 0)
                                 {
-                                    this.CheckStopped();
-                                    count += this.GetRecursivellyValuesCount(key, subk);
-                                    if (count > 0)
+                                    String[] subkeys = key.GetSubKeyNames();
+                                    foreach (String subk in subkeys)
                                     {
-                                        break;
+                                        this.CheckStopped();
+                                        count += this.GetRecursivellyValuesCount(key, subk);
+                                        if (count > 0)
+                                        {
+                                            break;
+                                        }
                                     }
                                 }
                             }
-                            key.Close();
                         }
                     }
                 }

@@ -44,11 +44,12 @@ namespace rf.SubModules
         }
 
         /// <summary>
-        /// With a delta of 100, one bare UpdateProgress() call moves progress straight to 100.
-        /// Modules that report in smaller steps change the delta.
+        /// Progress starts again from 0. With a delta of 100, one bare UpdateProgress() call moves
+        /// progress straight to 100. Modules that report in smaller steps change the delta.
         /// </summary>
         protected virtual void Init()
         {
+            mProgress = 0;
             mProgressDelta = 100;
 
             SetStopped(false);
@@ -83,7 +84,7 @@ namespace rf.SubModules
         /// </summary>
         protected string GetFilePath(string strExeCallIn)
         {
-            string exeCallIn = Environment.ExpandEnvironmentVariables(strExeCallIn.ToLower());
+            string exeCallIn = Environment.ExpandEnvironmentVariables(strExeCallIn.ToLowerInvariant());
             string resultStr = exeCallIn;
             string addend = "";
             int exelophc = resultStr.IndexOf(",");
@@ -282,7 +283,7 @@ namespace rf.SubModules
         private static string _sDllExtension = ".dll";
         //*paths
         private static string _sProgramFiles = "program files"; private static string _sProgramFilesx86 = "program files (x86)";
-        private static string _sSystem32Files = "system32"; private static string _sSystem32Files64 = "sysWOW64";
+        private static string _sSystem32Files = "system32"; private static string _sSystem32Files64 = "syswow64";
 
         /// <summary>
         /// Exact match after lowercasing, so "c:\iexplore.exe" does not match.
@@ -290,7 +291,7 @@ namespace rf.SubModules
         private bool IsInExeptions(string file)
         {
             bool doesInclude = false;
-            string shortFile = file.ToLower();
+            string shortFile = file.ToLowerInvariant();
             foreach (var exc in _arrExceptions)
             {
                 if (shortFile.Equals(exc))
@@ -317,7 +318,9 @@ namespace rf.SubModules
         {
             if (_mCallback != null)
             {
-                intfs.UserAccessRights uar = new intfs.UserAccessRights(keyRoot.OpenSubKey(hive, false));
+                intfs.UserAccessRights uar;
+                using (Microsoft.Win32.RegistryKey rkRead = keyRoot.OpenSubKey(hive, false))
+                    uar = new intfs.UserAccessRights(rkRead);
                 if (((valueName == null) && uar.canDelete()) ||
                     ((valueName != null) && uar.canSetValue()))
                     _mCallback.ValueForDelete(keyRoot.Name, hive, valueName, valueValue, rvk);

@@ -161,6 +161,9 @@ namespace rf
             {
                 foreach (SubModuleBase sm in _mArrSubmodules)
                 {
+                    // A stop that the last sub-module did not see ends the scan here.
+                    if (this.IsStopped())
+                        break;
                     this._mCallback.SetCurrentOperation(sm.SubModuleAction);
                     // Options are completed with every sub-module name, so the lookup does not
                     // miss; disabled modules still advance the progress bar.
