@@ -26,6 +26,14 @@ namespace intfs
             _rules = ReadRules(() => key.GetAccessControl(), out _unreadable);
         }
 
+        /// <summary>The rights on a sub-key, read through a read-only handle that is closed again.</summary>
+        public UserAccessRights(RegistryKey parent, string subKeyName) : this(parent.OpenSubKey(subKeyName, false), true) { }
+
+        private UserAccessRights(RegistryKey key, bool closeKey) : this(key)
+        {
+            if (closeKey && key != null) key.Close();
+        }
+
         public UserAccessRights(DirectoryInfo directory)
         {
             if (directory == null || !directory.Exists) return;

@@ -77,9 +77,7 @@ namespace rf.SubModules
             try
             {
                 // Rights are checked on a read-only handle before the key is opened writable.
-                UserAccessRights uar;
-                using (RegistryKey rkRead = _sRootKey.OpenSubKey(hive, false))
-                    uar = new UserAccessRights(rkRead);
+                UserAccessRights uar = new UserAccessRights(_sRootKey, hive);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _sRootKey.OpenSubKey(hive, true))

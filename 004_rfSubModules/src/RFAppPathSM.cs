@@ -57,9 +57,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar;
-                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey, false))
-                    uar = new UserAccessRights(rkRead);
+                UserAccessRights uar = new UserAccessRights(_mKeyRoot, subkey);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _mKeyRoot.OpenSubKey(subkey, true))

@@ -45,8 +45,7 @@ namespace rf.SubModules
                     {
                         // The key is reopened read-only and its rights are checked first; only
                         // after that is it opened for writing.
-                        using (RegistryKey rkRead = rkRoot.OpenSubKey(currHive, false))
-                            rights = new UserAccessRights(rkRead);
+                        rights = new UserAccessRights(rkRoot, currHive);
                         if (rights.canReadKey() && rights.canWriteKey())
                         {
                             // OpenSubKey returns null for a missing hive, which simply skips it.

@@ -63,9 +63,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar;
-                using (RegistryKey rkRead = _rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, false))
-                    uar = new UserAccessRights(rkRead);
+                UserAccessRights uar = new UserAccessRights(_rkRoot, subkey + "\\" + _sDedIconValue);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rk = _rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, true))

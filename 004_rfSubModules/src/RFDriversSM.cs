@@ -31,8 +31,7 @@ namespace rf.SubModules
             {
                 try
                 {
-                    using (RegistryKey rkRead = rk.OpenSubKey(_sDriversKey, false))
-                        uar = new UserAccessRights(rkRead);
+                    uar = new UserAccessRights(rk, _sDriversKey);
                     if (uar.canReadKey() && uar.canWriteKey())
                     {
                         using (RegistryKey rkDrivers = rk.OpenSubKey(_sDriversKey, true))

@@ -30,8 +30,7 @@ namespace rf.SubModules
             {
                 try
                 {
-                    using (RegistryKey rkRead = rk.OpenSubKey(_sFontsKey, false))
-                        uar = new UserAccessRights(rkRead);
+                    uar = new UserAccessRights(rk, _sFontsKey);
                     if (uar.canReadKey() && uar.canWriteKey())
                     {
                         using (RegistryKey rkFonts = rk.OpenSubKey(_sFontsKey, true))

@@ -43,9 +43,7 @@ namespace rf.SubModules
                 {
                     try
                     {
-                        UserAccessRights hiveUar;
-                        using (RegistryKey rkRead = rk.OpenSubKey(hive, false))
-                            hiveUar = new UserAccessRights(rkRead);
+                        UserAccessRights hiveUar = new UserAccessRights(rk, hive);
                         if (hiveUar.canReadKey() && hiveUar.canWriteKey())
                         {
                             using (RegistryKey rkHF = rk.OpenSubKey(hive, true))

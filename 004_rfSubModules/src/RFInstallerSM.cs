@@ -91,9 +91,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar;
-                using (RegistryKey rkRead = _sRootKey.OpenSubKey(_sUninstallFoldersHive, false))
-                    uar = new UserAccessRights(rkRead);
+                UserAccessRights uar = new UserAccessRights(_sRootKey, _sUninstallFoldersHive);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
                     using (RegistryKey rkNullSharedDlls = _sRootKey.OpenSubKey(_sUninstallFoldersHive, true))

@@ -69,9 +69,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = root.OpenSubKey(subkey, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(root, subkey);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = root.OpenSubKey(subkey, true);
@@ -102,9 +100,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = _keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(_keyHKLMRoot, _sHKLMHFirewallRulesHive);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     using (RegistryKey key = _keyHKLMRoot.OpenSubKey(_sHKLMHFirewallRulesHive, true))

@@ -86,9 +86,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = _rkRoot.OpenSubKey(keyPath, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(_rkRoot, keyPath);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     using (RegistryKey key = _rkRoot.OpenSubKey(keyPath, true))

@@ -52,9 +52,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(_mKeyRoot, subkey);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = _mKeyRoot.OpenSubKey(subkey, true);

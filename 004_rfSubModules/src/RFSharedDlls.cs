@@ -24,8 +24,7 @@ namespace rf.SubModules
                 // нужно только читать раздел а становится доступным писать в него
                 try
                 {
-                    using (RegistryKey rkRead = root.OpenSubKey(_sSharedDllKey, false))
-                        rights = new UserAccessRights(rkRead);
+                    rights = new UserAccessRights(root, _sSharedDllKey);
                     if (rights.canReadKey() && rights.canWriteKey())
                     {
                         using (RegistryKey key = root.OpenSubKey(_sSharedDllKey, true))

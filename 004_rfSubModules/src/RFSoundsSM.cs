@@ -50,9 +50,7 @@ namespace rf.SubModules
             String subkey = parent + @"\" + keyName;
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = _sKeyRoot.OpenSubKey(subkey, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(_sKeyRoot, subkey);
                 // Enumerate rights are required because leaf detection depends on listing subkeys.
                 if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
                 {

@@ -77,9 +77,7 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights rights;
-                using (RegistryKey rkRead = _mKeyRoot.OpenSubKey(subkey + @"\" + _sTypeLibKeyName, false))
-                    rights = new UserAccessRights(rkRead);
+                UserAccessRights rights = new UserAccessRights(_mKeyRoot, subkey + @"\" + _sTypeLibKeyName);
                 if (rights.canReadKey() && rights.canWriteKey())
                 {
                     RegistryKey key = _mKeyRoot.OpenSubKey(subkey + @"\" + _sTypeLibKeyName, true);

@@ -113,8 +113,7 @@ namespace rf.SubModules
                 try
                 {
                     // открываем заново, так как нужно считать только поля в корневом которые не считываются только с корневого
-                    using (RegistryKey rkRead = root.OpenSubKey(subkey, false))
-                        rights = new UserAccessRights(rkRead);
+                    rights = new UserAccessRights(root, subkey);
                     if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
                     {
                         using (RegistryKey key = root.OpenSubKey(subkey, true))

@@ -318,9 +318,7 @@ namespace rf.SubModules
         {
             if (_mCallback != null)
             {
-                intfs.UserAccessRights uar;
-                using (Microsoft.Win32.RegistryKey rkRead = keyRoot.OpenSubKey(hive, false))
-                    uar = new intfs.UserAccessRights(rkRead);
+                intfs.UserAccessRights uar = new intfs.UserAccessRights(keyRoot, hive);
                 if (((valueName == null) && uar.canDelete()) ||
                     ((valueName != null) && uar.canSetValue()))
                     _mCallback.ValueForDelete(keyRoot.Name, hive, valueName, valueValue, rvk);
