@@ -1,6 +1,6 @@
 // Stand-in for the vendor's licence and statistics server, which cannot be had. It refuses every
 // licence request (INVALID_KEY), whatever it is sent, and accepts statistics events, printing each.
-// The protocol is the one RegEngine.cs and Analytics.cs (005_SystemOptimizer) describe.
+// The protocol is the one RegEngine.cs and Analytics.cs (SystemOptimizer) describe.
 // Start: mono LicenseServer.exe <port>   (listens on http://127.0.0.1:<port>/)
 using System;
 using System.Net;
