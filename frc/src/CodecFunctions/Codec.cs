@@ -45,18 +45,18 @@ namespace CodecFunctions
             source.CopyTo(ret, 0);
 
             // 1. A - i - 1 = Rotate - Right - 3( A - rol - i )
-            int nine = 0;
+            int carry = 0;
             for (int i = source.Length - 1; i >= 0; i--)
             {
                 // Shift precedence makes this ret[i] << 3: the high part goes back to this byte,
                 // the low byte carries to byte i-1.
                 int val = ret[i] << 4 - 1;
-                ret[i] = (byte)((val >> 8) + nine);
-                nine = (byte)val;
+                ret[i] = (byte)((val >> 8) + carry);
+                carry = (byte)val;
             }
             // The carry left after byte 0 wraps into the last byte, the mirror of the wrap in
             // Encode.
-            ret[ret.Length - 1] += (byte)nine;
+            ret[ret.Length - 1] += (byte)carry;
 
             for (int i = 0; i < ret.Length; i++)
             {
