@@ -396,7 +396,7 @@ namespace intfs
         }
         public static int GetDWordOption(string option, int defaultValue, RegistryKey regKey = null) 
         {
-            object val = Convert.ToInt32(defaultValue);
+            object val = defaultValue;
             try
             {
                 RegistryKey rkWantedKey = null;
