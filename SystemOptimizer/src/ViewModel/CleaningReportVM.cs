@@ -11,7 +11,7 @@ namespace SystemOptimizer.ViewModel
     /// One dated cleaning report: three per-area issue lists with running totals, saved to and
     /// reloaded from a ".crb" file under FolderPath.
     /// </summary>
-    public class CleaningReportVM : SerializablebleVM<CleaningReportBackup>
+    public class CleaningReportVM : SerializableVM<CleaningReportBackup>
     {
         private DateTime _reportDate;
         private string _reportDateTitle;

@@ -12,7 +12,7 @@ namespace SystemOptimizer.ViewModel
     /// <summary>
     /// ВМ для резервной копии реестра
     /// </summary>
-    public class RegistryBackupVM : SerializablebleVM<RegistryBackup>
+    public class RegistryBackupVM : SerializableVM<RegistryBackup>
     {
 
         private DateTime _backupDate;

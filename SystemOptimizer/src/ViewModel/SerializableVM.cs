@@ -9,7 +9,7 @@ namespace SystemOptimizer.ViewModel
     /// <summary>
     ///     Keep Backups.
     /// </summary>
-    public abstract class SerializablebleVM<T> : ViewModelBase
+    public abstract class SerializableVM<T> : ViewModelBase
         where T : class
     {
         protected abstract string FolderPath { get; }
