@@ -81,31 +81,31 @@ namespace SystemOptimizer.ViewModel
 
                 foreach (var vm in _issues)
                 {
-                    vm.PropertyChanged += categoryInfoVm_PropertyChanged;
+                    vm.PropertyChanged += issueObjectVm_PropertyChanged;
                 }
 
-                _issues.CollectionChanged += _categories_CollectionChanged;
+                _issues.CollectionChanged += _issues_CollectionChanged;
 
                 UpdateChecked();
             }
         }
 
-        void _categories_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        void _issues_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.NewItems != null)
                 foreach (var o in e.NewItems)
                 {
-                    ((IssueObjectVM)o).PropertyChanged += categoryInfoVm_PropertyChanged;
+                    ((IssueObjectVM)o).PropertyChanged += issueObjectVm_PropertyChanged;
                 }
             if (e.OldItems != null)
                 foreach (var o in e.OldItems)
                 {
-                    ((IssueObjectVM)o).PropertyChanged -= categoryInfoVm_PropertyChanged;
+                    ((IssueObjectVM)o).PropertyChanged -= issueObjectVm_PropertyChanged;
                 }
             UpdateChecked();
         }
 
-        void categoryInfoVm_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        void issueObjectVm_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "IsChecked")
                 UpdateChecked();

@@ -293,63 +293,63 @@ namespace SystemOptimizer.ViewModel
         /// </summary>
         private void setProblemLevelData()
         {
-            string lIU = string.Empty, lT = string.Empty;
-            Brush lB = null;
+            string iconUri = string.Empty, levelTitle = string.Empty;
+            Brush levelTitleBrush = null;
             // A new converter is made on each call; each brush it produces is a new instance, so
             // colours are not shared between rows.
-            BrushConverter bC = new BrushConverter();
+            BrushConverter converter = new BrushConverter();
             switch (ProblemLevel)
             {
                 case ProblemLevel.None:
                     {
-                        lT = string.Empty;
+                        levelTitle = string.Empty;
                         break;
                     }
                 case ProblemLevel.Lowest:
                     {
-                        lIU = _lowestLevelImageUri;
+                        iconUri = _lowestLevelImageUri;
                         // FindResource throws if the key is missing from the application
                         // resources, so each label key must exist in every loaded language
                         // dictionary.
-                        lT = (string)Application.Current.FindResource("CommonResources_ProblemLevelLowestLabel");
-                        lB = (Brush)bC.ConvertFrom(_lowestLevelTitleBrush);
+                        levelTitle = (string)Application.Current.FindResource("CommonResources_ProblemLevelLowestLabel");
+                        levelTitleBrush = (Brush)converter.ConvertFrom(_lowestLevelTitleBrush);
                         break;
                     }
                 case ProblemLevel.Low:
                     {
-                        lIU = _lowLevelImageUri;
-                        lT = (string)Application.Current.FindResource("CommonResources_ProblemLevelLowLabel");
-                        lB = (Brush)bC.ConvertFrom(_lowLevelTitleBrush);
+                        iconUri = _lowLevelImageUri;
+                        levelTitle = (string)Application.Current.FindResource("CommonResources_ProblemLevelLowLabel");
+                        levelTitleBrush = (Brush)converter.ConvertFrom(_lowLevelTitleBrush);
                         break;
                     }
                 case ProblemLevel.Medium:
                     {
-                        lIU = _mediumLevelImageUri;
-                        lT = (string)Application.Current.FindResource("CommonResources_ProblemLevelMediumLabel");
-                        lB = (Brush)bC.ConvertFrom(_mediumLevelTitleBrush);
+                        iconUri = _mediumLevelImageUri;
+                        levelTitle = (string)Application.Current.FindResource("CommonResources_ProblemLevelMediumLabel");
+                        levelTitleBrush = (Brush)converter.ConvertFrom(_mediumLevelTitleBrush);
                         break;
                     }
                 case ProblemLevel.High:
                     {
-                        lIU = _highLevelImageUri;
-                        lT = (string)Application.Current.FindResource("CommonResources_ProblemLevelHighLabel");
-                        lB = (Brush)bC.ConvertFrom(_highLevelTitleBrush);
+                        iconUri = _highLevelImageUri;
+                        levelTitle = (string)Application.Current.FindResource("CommonResources_ProblemLevelHighLabel");
+                        levelTitleBrush = (Brush)converter.ConvertFrom(_highLevelTitleBrush);
                         break;
                     }
                 case ProblemLevel.Highest:
                     {
-                        lIU = _highestLevelImageUri;
-                        lT = (string)Application.Current.FindResource("CommonResources_ProblemLevelHighestLabel");
-                        lB = (Brush)bC.ConvertFrom(_highestLevelTitleBrush);
+                        iconUri = _highestLevelImageUri;
+                        levelTitle = (string)Application.Current.FindResource("CommonResources_ProblemLevelHighestLabel");
+                        levelTitleBrush = (Brush)converter.ConvertFrom(_highestLevelTitleBrush);
                         break;
                     }
             }
 
             // A new BitmapImage is built on each call; an empty URI gives a null image so nothing
             // is drawn for Nothing.
-            ProblemLevelImageSource = string.IsNullOrEmpty(lIU) ? null : new BitmapImage(new Uri(lIU));
-            ProblemsLevelTitle = lT;
-            ProblemLevelTitleBrush = lB;           
+            ProblemLevelImageSource = string.IsNullOrEmpty(iconUri) ? null : new BitmapImage(new Uri(iconUri));
+            ProblemsLevelTitle = levelTitle;
+            ProblemLevelTitleBrush = levelTitleBrush;           
         }
     }
 }

@@ -114,15 +114,15 @@ namespace SystemOptimizer.ViewModel
             var registryModule = mko.LoadOptions(false);
 
             mko = new ModuleOptionsKeeper(ModuleType.DiskCleaner);
-            var fileModule = mko.LoadOptions(false);
+            var diskModule = mko.LoadOptions(false);
 
             mko = new ModuleOptionsKeeper(ModuleType.PrivacySweeper);
-            var startupModule = mko.LoadOptions(false);
+            var privacyModule = mko.LoadOptions(false);
 
             // The "nothing to scan" prompt needs all three option sets loaded and none enabled; if
             // any set is null, the check is skipped and the scan window opens anyway.
-            if (registryModule != null && fileModule != null && startupModule != null &&
-                !(registryModule.Any(x => x.Value) || fileModule.Any(x => x.Value) || startupModule.Any(x => x.Value)))
+            if (registryModule != null && diskModule != null && privacyModule != null &&
+                !(registryModule.Any(x => x.Value) || diskModule.Any(x => x.Value) || privacyModule.Any(x => x.Value)))
             {
                 var mdd = new MessageBoxDialogService();
 
@@ -138,9 +138,9 @@ namespace SystemOptimizer.ViewModel
                 if (dresult != null && (bool) (dresult))
                 {
                     var settingsVm = new SettingsWindowVM();
-                    var sss = new SettingsDialogService();
+                    var settingsDialogService = new SettingsDialogService();
                     settingsVm.ParentWindow = MainWindow.OwnerWindow;
-                    sss.ShowDialog(settingsVm);
+                    settingsDialogService.ShowDialog(settingsVm);
                 }
             }
 
@@ -161,11 +161,11 @@ namespace SystemOptimizer.ViewModel
             {
                 if (scanModel == null)
                     scanModel = new ScanWindowVM(this, ScanWindowVM.WindowMode.Cleaning);
-                var ads = new WaitDialogService();
+                var waitDialogService = new WaitDialogService();
                 // Module infos are refreshed behind a wait dialog before they are inspected, so
                 // the check below uses current data rather than an earlier scan's.
-                ads.ShowDialog((string) Application.Current.FindResource("MessageBox_Message_PleaseWait"),
-                               () => scanModel.UpdateModuleInfos(), MainWindow.OwnerWindow);
+                waitDialogService.ShowDialog((string) Application.Current.FindResource("MessageBox_Message_PleaseWait"),
+                                             () => scanModel.UpdateModuleInfos(), MainWindow.OwnerWindow);
                 // Cleaning goes ahead if any module info is null, or if any issue has an object
                 // marked for deletion that is not a folder (folders are not counted as issues).
                 if (scanModel.ModuleInfos.Any(x => x == null || x.ListIssues.Any(y => y.ListObjectsForDelete.Any(z => z.CheckForDelete && z.EType != intfs.EObjectType.otFolder))))
