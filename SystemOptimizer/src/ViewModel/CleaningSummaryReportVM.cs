@@ -25,7 +25,7 @@ namespace SystemOptimizer.ViewModel
         private long _registryFixerSize;
         private long _diskCleanerSize;
         private long _privacySweeperSize;
-        private long _tootalSize;
+        private long _totalSize;
         private bool _hasUndeletedObjects;
 
 
@@ -108,11 +108,11 @@ namespace SystemOptimizer.ViewModel
 
         public long TotalSize
         {
-            get { return _tootalSize; }
+            get { return _totalSize; }
             set
             {
-                _tootalSize = value;
-                TotalSizeTitle = _tootalSize.ToSize();
+                _totalSize = value;
+                TotalSizeTitle = _totalSize.ToSize();
             }
         }
 

@@ -208,7 +208,7 @@ namespace SystemOptimizer.ViewModel
                 unregSs.ShowDialog(unregVm);
                 // Goes through the app-wide RegistrationState rather than a local reference, so
                 // registration starts from the main window's view model.
-                if (unregVm.NeedShowRregisterDialog) App.MainWindowVm.RegistrationState.StartRegistration.Execute(null);
+                if (unregVm.NeedShowRegisterDialog) App.MainWindowVm.RegistrationState.StartRegistration.Execute(null);
             }
         }
         

@@ -285,19 +285,19 @@ namespace SystemOptimizer.ViewModel
             RegistryBackup backup = new RegistryBackup();
             RegistryBackupVM backupVM = new RegistryBackupVM();
             ModuleInfo2 moduleInfo = new ModuleInfo2(ModuleType.RegistryFixer, true);
-            List<CategoryListIssues> categoryListIssuess = new List<CategoryListIssues>(moduleInfo.ListIssues);
+            List<CategoryListIssues> categoryListIssues = new List<CategoryListIssues>(moduleInfo.ListIssues);
             worker.ReportProgress(10, null);
             moduleInfo = new ModuleInfo2(ModuleType.PrivacySweeper, true);
-            categoryListIssuess.AddRange(moduleInfo.ListIssues);
+            categoryListIssues.AddRange(moduleInfo.ListIssues);
             worker.ReportProgress(20, null);
             moduleInfo = new ModuleInfo2(ModuleType.DiskCleaner, true);
-            categoryListIssuess.AddRange(moduleInfo.ListIssues);
+            categoryListIssues.AddRange(moduleInfo.ListIssues);
             worker.ReportProgress(30, null);
             backup.Date = DateTime.Now;
             backup.Issues = new List<ObjectForDelete>();
             // Only registry keys and values that are marked for deletion get backed up. File items
             // are dropped here.
-            List<ObjectForDelete> listObjects = categoryListIssuess.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.otRegistryKey || x.EType == EObjectType.otRegistryValue) && x.CheckForDelete).ToList();
+            List<ObjectForDelete> listObjects = categoryListIssues.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.otRegistryKey || x.EType == EObjectType.otRegistryValue) && x.CheckForDelete).ToList();
             worker.ReportProgress(35, null);
             for (int index = 0; index < listObjects.Count; index++)
             {

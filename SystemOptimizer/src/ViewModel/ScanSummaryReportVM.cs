@@ -202,7 +202,7 @@ namespace SystemOptimizer.ViewModel
 
         #region TotalSize
         
-        private long _tootalSize = 0;
+        private long _totalSize = 0;
 
         /// <summary>
         /// Sets and gets the TotalSize property.
@@ -211,14 +211,14 @@ namespace SystemOptimizer.ViewModel
         {
             get
             {
-                return _tootalSize;
+                return _totalSize;
             }
 
             set
             {
                 
-                _tootalSize = value;
-                TotalSizeTitle = _tootalSize.ToSize();
+                _totalSize = value;
+                TotalSizeTitle = _totalSize.ToSize();
             }
         }
 

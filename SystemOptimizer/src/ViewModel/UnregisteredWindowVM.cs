@@ -15,7 +15,7 @@ namespace SystemOptimizer.ViewModel
 		/// Set only by ShowRegisterDialog. The caller reads it after the window closes to decide
 		/// whether to open registration.
 		/// </summary>
-		public bool NeedShowRregisterDialog { get; private set; }
+		public bool NeedShowRegisterDialog { get; private set; }
 
 		public UnregisteredWindowVM()
 		{
@@ -23,7 +23,7 @@ namespace SystemOptimizer.ViewModel
 			CloseCommand = new RelayCommand( () => OwnerWindow.Close() );
 			// Установка комманд.
 			ShowRegisterDialog = new RelayCommand(showRegisterDialog);
-			NeedShowRregisterDialog = false;
+			NeedShowRegisterDialog = false;
 		}
 
 		public RegistrationVM RegistrationVM
@@ -39,7 +39,7 @@ namespace SystemOptimizer.ViewModel
 		private void showRegisterDialog()
 		{
 			// The flag is set before closing so it already holds true once the window has gone.
-			NeedShowRregisterDialog = true;
+			NeedShowRegisterDialog = true;
 			CloseCommand.Execute(null);
 		}
 
