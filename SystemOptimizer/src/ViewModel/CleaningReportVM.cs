@@ -168,13 +168,11 @@ namespace SystemOptimizer.ViewModel
         /// </summary>
         public static IssueInfoVM ToIssueInfoVM(IIssueInfo issueInfo)
         {
-            var result = new IssueInfoVM(issueInfo.ModuleType, issueInfo.CategoryTitle, issueInfo.Size,
-                                         issueInfo.ProblemLevel)
-                             {
-                                 IssuesFound = issueInfo.IssuesFound
-                             };
-
-            return result;
+            return new IssueInfoVM(issueInfo.ModuleType, issueInfo.CategoryTitle, issueInfo.Size,
+                                   issueInfo.ProblemLevel)
+                       {
+                           IssuesFound = issueInfo.IssuesFound
+                       };
         }
 
 
@@ -185,15 +183,14 @@ namespace SystemOptimizer.ViewModel
         /// </summary>
         public static IssueInfo ToIssueInfo(IIssueInfo issueInfo)
         {
-            var result = new IssueInfo
-                             {
-                                 ModuleType = issueInfo.ModuleType,
-                                 CategoryTitle = issueInfo.CategoryTitle,
-                                 Size = issueInfo.Size,
-                                 ProblemLevel = issueInfo.ProblemLevel,
-                                 IssuesFound = issueInfo.IssuesFound,
-                             };
-            return result;
+            return new IssueInfo
+                       {
+                           ModuleType = issueInfo.ModuleType,
+                           CategoryTitle = issueInfo.CategoryTitle,
+                           Size = issueInfo.Size,
+                           ProblemLevel = issueInfo.ProblemLevel,
+                           IssuesFound = issueInfo.IssuesFound,
+                       };
         }
 
         protected override string FolderPath

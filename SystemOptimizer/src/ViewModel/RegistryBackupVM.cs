@@ -114,8 +114,7 @@ namespace SystemOptimizer.ViewModel
             {
                 // Must match the folder LoadData in RegistryBackupSettingsVM scans, or saved
                 // backups will not be listed.
-                string dir = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Backups";
-                return dir;
+                return System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Backups";
             }
         }
     }

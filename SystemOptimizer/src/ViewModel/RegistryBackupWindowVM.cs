@@ -270,7 +270,7 @@ namespace SystemOptimizer.ViewModel
                 createdRoot?.Close();
                 // Restore fills the range 20 to 80. For example, index 5 of 10 gives 20 + 60 × 0.5
                 // = 50.
-                worker.ReportProgress((int)(20 + 60 * ((double)index / (double)result.Count)));
+                worker.ReportProgress((int)(20 + 60 * ((double)index / result.Count)));
             }
             worker.ReportProgress(80);
         }
@@ -321,7 +321,7 @@ namespace SystemOptimizer.ViewModel
                 }
                 // Backup fills the range 35 to 70, in the same proportion as Restore uses its
                 // range.
-                worker.ReportProgress((int)(35 + 35 * ((double)index / (double)listObjects.Count)));
+                worker.ReportProgress((int)(35 + 35 * ((double)index / listObjects.Count)));
             }
 
             worker.ReportProgress(70);

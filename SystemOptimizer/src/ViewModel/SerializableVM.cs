@@ -70,9 +70,7 @@ namespace SystemOptimizer.ViewModel
                 using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     var bf = new BinaryFormatter {Binder = new BackupBinder()};
-                    var obj = (T) bf.Deserialize(fs);
-
-                    return obj;
+                    return (T) bf.Deserialize(fs);
                 }
             }
             catch

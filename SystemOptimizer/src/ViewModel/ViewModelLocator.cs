@@ -42,9 +42,8 @@ namespace SystemOptimizer.ViewModel
                 // a module's health apart from the overall health, which starts as Unknown. Its
                 // Issues object starts at zero found issues, which shows the empty case. LastScan
                 // takes the time of the read.
-                ModuleInfoVM vm = new ModuleInfoVM(ModuleType.None) { LastScan = DateTime.Now, ModuleHealth = new PCHealthVM(null) { State = PCHealthState.Poor }, ModuleVersion = "2.3", Issues = new IssuesVM (null, ModuleType.None){ FoundIssuesCount= 0}
+                return new ModuleInfoVM(ModuleType.None) { LastScan = DateTime.Now, ModuleHealth = new PCHealthVM(null) { State = PCHealthState.Poor }, ModuleVersion = "2.3", Issues = new IssuesVM (null, ModuleType.None){ FoundIssuesCount= 0}
                 };
-                return vm;
                 
             }
         }
