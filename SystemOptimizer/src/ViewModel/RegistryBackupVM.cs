@@ -12,7 +12,7 @@ namespace SystemOptimizer.ViewModel
     /// <summary>
     /// ВМ для резервной копии реестра
     /// </summary>
-    public class RegistryBackupVM : SerializablebleVM<RegistryBackup>
+    public class RegistryBackupVM : SerializableVM<RegistryBackup>
     {
 
         private DateTime _backupDate;
@@ -114,8 +114,7 @@ namespace SystemOptimizer.ViewModel
             {
                 // Must match the folder LoadData in RegistryBackupSettingsVM scans, or saved
                 // backups will not be listed.
-                string dir = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Backups";
-                return dir;
+                return System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Backups";
             }
         }
     }

@@ -270,7 +270,7 @@ namespace SystemOptimizer.ViewModel
                 createdRoot?.Close();
                 // Restore fills the range 20 to 80. For example, index 5 of 10 gives 20 + 60 × 0.5
                 // = 50.
-                worker.ReportProgress((int)(20 + 60 * ((double)index / (double)result.Count)));
+                worker.ReportProgress((int)(20 + 60 * ((double)index / result.Count)));
             }
             worker.ReportProgress(80);
         }
@@ -285,19 +285,19 @@ namespace SystemOptimizer.ViewModel
             RegistryBackup backup = new RegistryBackup();
             RegistryBackupVM backupVM = new RegistryBackupVM();
             ModuleInfo2 moduleInfo = new ModuleInfo2(ModuleType.RegistryFixer, true);
-            List<CategoryListIssues> categoryListIssuess = new List<CategoryListIssues>(moduleInfo.ListIssues);
+            List<CategoryListIssues> categoryListIssues = new List<CategoryListIssues>(moduleInfo.ListIssues);
             worker.ReportProgress(10, null);
             moduleInfo = new ModuleInfo2(ModuleType.PrivacySweeper, true);
-            categoryListIssuess.AddRange(moduleInfo.ListIssues);
+            categoryListIssues.AddRange(moduleInfo.ListIssues);
             worker.ReportProgress(20, null);
             moduleInfo = new ModuleInfo2(ModuleType.DiskCleaner, true);
-            categoryListIssuess.AddRange(moduleInfo.ListIssues);
+            categoryListIssues.AddRange(moduleInfo.ListIssues);
             worker.ReportProgress(30, null);
             backup.Date = DateTime.Now;
             backup.Issues = new List<ObjectForDelete>();
             // Only registry keys and values that are marked for deletion get backed up. File items
             // are dropped here.
-            List<ObjectForDelete> listObjects = categoryListIssuess.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.otRegistryKey || x.EType == EObjectType.otRegistryValue) && x.CheckForDelete).ToList();
+            List<ObjectForDelete> listObjects = categoryListIssues.SelectMany(x => x.ListObjectsForDelete).Where(x => (x.EType == EObjectType.otRegistryKey || x.EType == EObjectType.otRegistryValue) && x.CheckForDelete).ToList();
             worker.ReportProgress(35, null);
             for (int index = 0; index < listObjects.Count; index++)
             {
@@ -321,7 +321,7 @@ namespace SystemOptimizer.ViewModel
                 }
                 // Backup fills the range 35 to 70, in the same proportion as Restore uses its
                 // range.
-                worker.ReportProgress((int)(35 + 35 * ((double)index / (double)listObjects.Count)));
+                worker.ReportProgress((int)(35 + 35 * ((double)index / listObjects.Count)));
             }
 
             worker.ReportProgress(70);
