@@ -87,17 +87,16 @@ namespace rf.SubModules
             string exeCallIn = Environment.ExpandEnvironmentVariables(strExeCallIn.ToLowerInvariant());
             string resultStr = exeCallIn;
             string addend = "";
-            int exelophc = resultStr.IndexOf(",");
+            int commaPos = resultStr.IndexOf(",");
             // "c:\app\a.dll,-101" becomes "c:\app\a.dll". Everything from the first comma on is
             // dropped and the rest is parsed again.
-            if (exelophc > -1)
+            if (commaPos > -1)
             {//extract icons from the applications here
-                string lesform = resultStr.Substring(0, exelophc);
-                resultStr = GetFilePath(lesform);
-                return resultStr;
+                string beforeComma = resultStr.Substring(0, commaPos);
+                return GetFilePath(beforeComma);
             }
 
-            int startapos = exeCallIn.IndexOf(_sApostorof);
+            int startapos = exeCallIn.IndexOf(_sQuote);
             int endapos = startapos;
             if (startapos > -1)
             {
@@ -107,7 +106,7 @@ namespace rf.SubModules
                 while (((endapos - startapos) < 2) && (endapos != -1))
                 {
                     startapos = endapos;
-                    endapos = exeCallIn.IndexOf(_sApostorof, endapos + 1);
+                    endapos = exeCallIn.IndexOf(_sQuote, endapos + 1);
                 }
                 if (endapos > -1)
                 {
@@ -217,7 +216,7 @@ namespace rf.SubModules
             {//example: /verclsid.exe" /S /C {e6e3ec26-fede-45fd-bcd0-7f34353d7f56} /I
                 return false;
             }
-            if (IsInExeptions(filePath))
+            if (IsInExceptions(filePath))
             {
                 return false;
             }
@@ -255,9 +254,7 @@ namespace rf.SubModules
         /// </summary>
         protected void CheckFileExist(string filePath, Microsoft.Win32.RegistryKey rk, string hive, string valueName, object valueValue, Microsoft.Win32.RegistryValueKind rvk)
         {
-            bool confirmed = JustCheckFileExist(filePath);
-
-            if (confirmed)
+            if (JustCheckFileExist(filePath))
             {
                 ValueForDelete(rk, hive, valueName, valueValue, rvk);
             }
@@ -279,7 +276,7 @@ namespace rf.SubModules
 
         //*exetensions
         private static string _sExeExtension = ".exe"; private static string _sCplExtension = ".cpl";
-        private static string _sApostorof = "\""; private static string _sRunDll32 = "rundll32";
+        private static string _sQuote = "\""; private static string _sRunDll32 = "rundll32";
         private static string _sDllExtension = ".dll";
         //*paths
         private static string _sProgramFiles = "program files"; private static string _sProgramFilesx86 = "program files (x86)";
@@ -288,7 +285,7 @@ namespace rf.SubModules
         /// <summary>
         /// Exact match after lowercasing, so "c:\iexplore.exe" does not match.
         /// </summary>
-        private bool IsInExeptions(string file)
+        private bool IsInExceptions(string file)
         {
             bool doesInclude = false;
             string shortFile = file.ToLowerInvariant();
@@ -331,7 +328,7 @@ namespace rf.SubModules
         /// </summary>
         protected void CalculateProgress(int nItems, int maxProgress)
         {
-            PercentOnItem = (float)maxProgress / (float)(nItems);
+            PercentOnItem = (float)maxProgress / nItems;
         }
 
         /// <summary>
