@@ -91,10 +91,10 @@ namespace rf
             // переводим прогресс в общий прогресс с учетом доли субмодуля
             // и кол-ва субмодулей 
             // текущая доля субмодуля в прогрессе + кусочек приращения
-            float progress_progress = _mProgressOnSubModule * progress / 100.0f;
+            float progressIncrement = _mProgressOnSubModule * progress / 100.0f;
             // Example: in the third sub-module (12.5 done) at 40 percent, 12.5 + 6.25 * 0.4 = 15,
             // which is what is reported.
-            _mCallback.SetProgress((int)(this._mCurrentModuleProgress + progress_progress));
+            _mCallback.SetProgress((int)(this._mCurrentModuleProgress + progressIncrement));
         }
 
         public void ValueForDelete(String root, String subkey, String valueName, Object valueValue, RegistryValueKind rvk)

@@ -33,11 +33,11 @@ namespace rf.SubModules
                 UserAccessRights uar = new UserAccessRights(_mKeyRoot);
                 if (uar.canReadKey() && uar.canEnumerateSubKeys())
                 {
-                    using (RegistryKey rkAppRam = _mKeyRoot.OpenSubKey(_HKLMHive, false))
+                    using (RegistryKey rkAppPaths = _mKeyRoot.OpenSubKey(_HKLMHive, false))
                     {
-                        if (rkAppRam != null)
+                        if (rkAppPaths != null)
                         {
-                            string[] apps = rkAppRam.GetSubKeyNames();
+                            string[] apps = rkAppPaths.GetSubKeyNames();
                             for (int i = 0; i < apps.Length; i++)
                             {
                                 ProcessSubkey(_HKLMHive + "\\" + apps[i]);
@@ -73,7 +73,7 @@ namespace rf.SubModules
                                 // Values and subkeys are counted together. A lone subkey, or two
                                 // or more entries, keeps the key.
                                 int values = rk.ValueCount + rk.SubKeyCount;
-                                if ((values == 0))
+                                if (values == 0)
                                 {
                                     deleteEmptyKey = true;
                                 }

@@ -18,7 +18,7 @@ namespace rf.SubModules
             }
         }
 
-        private static string _sDedIconValue = "DefaultIcon";
+        private static string _sDefIconKey = "DefaultIcon";
 
         private RegistryKey _rkRoot = Registry.ClassesRoot;
 
@@ -43,13 +43,13 @@ namespace rf.SubModules
                     // 50 keys.
                     int numForOnePercent = subKeys.Length / 100;
 
-                    int num = 0;
-                    foreach (string x in subKeys)
+                    int processed = 0;
+                    foreach (string subKey in subKeys)
                     {
                         CheckStopped();
-                        FindDefaultIconKey(x);
-                        num++;
-                        if (num % numForOnePercent == 0)
+                        FindDefaultIconKey(subKey);
+                        processed++;
+                        if (processed % numForOnePercent == 0)
                             UpdateProgress();
                     }
                 }
@@ -63,10 +63,10 @@ namespace rf.SubModules
         {
             try
             {
-                UserAccessRights uar = new UserAccessRights(_rkRoot, subkey + "\\" + _sDedIconValue);
+                UserAccessRights uar = new UserAccessRights(_rkRoot, subkey + "\\" + _sDefIconKey);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
-                    using (RegistryKey rk = _rkRoot.OpenSubKey(subkey + "\\" + _sDedIconValue, true))
+                    using (RegistryKey rk = _rkRoot.OpenSubKey(subkey + "\\" + _sDefIconKey, true))
                     {
                         if (rk != null)
                         {
@@ -88,7 +88,7 @@ namespace rf.SubModules
                                         (System.Environment.OSVersion.Version.Minor < 2))) || 
                                         (!subkey.StartsWith("AppX")))
                                     {
-                                        CheckFileExist(filePath, _rkRoot, subkey + "\\" + _sDedIconValue, "", defVal, rk.GetValueKind(""));
+                                        CheckFileExist(filePath, _rkRoot, subkey + "\\" + _sDefIconKey, "", defVal, rk.GetValueKind(""));
                                     }
                                 }
                             }

@@ -94,11 +94,11 @@ namespace rf.SubModules
                 UserAccessRights uar = new UserAccessRights(_sRootKey, _sUninstallFoldersHive);
                 if (uar.canReadKey() && uar.canWriteKey())
                 {
-                    using (RegistryKey rkNullSharedDlls = _sRootKey.OpenSubKey(_sUninstallFoldersHive, true))
+                    using (RegistryKey rkUninstall = _sRootKey.OpenSubKey(_sUninstallFoldersHive, true))
                     {
-                        if (rkNullSharedDlls != null)
+                        if (rkUninstall != null)
                         {
-                            string[] subKeys = rkNullSharedDlls.GetSubKeyNames();
+                            string[] subKeys = rkUninstall.GetSubKeyNames();
 
                             mProgressDelta = 1;
                             CalculateProgress(subKeys.Length, 100);
@@ -108,7 +108,7 @@ namespace rf.SubModules
                                 CheckStopped();
                                 try
                                 {
-                                    using (RegistryKey rk = rkNullSharedDlls.OpenSubKey(subKeys[i], false))
+                                    using (RegistryKey rk = rkUninstall.OpenSubKey(subKeys[i], false))
                                     {
                                         if (rk != null)
                                         {

@@ -38,7 +38,7 @@ namespace rf.SubModules
         /// </summary>
         protected Boolean FindShellFolder(String subkey)
         {
-            Boolean finded = false;
+            Boolean found = false;
             try
             {
                 using (RegistryKey key = _rkRoot.OpenSubKey(subkey, false))
@@ -58,16 +58,16 @@ namespace rf.SubModules
                                 if (lowerString.Equals("shell"))
                                 {
                                     this.ProcessShellFolder(subkey + @"\" + skn);
-                                    finded = true;
+                                    found = true;
                                 }
                                 else
                                 {
                                     // A false result from the subtree overwrites the flag and the loop
                                     // continues with the next sibling.
-                                    finded = this.FindShellFolder(subkey + @"\" + skn);
+                                    found = this.FindShellFolder(subkey + @"\" + skn);
                                 }
 
-                                if (finded)
+                                if (found)
                                 {
                                     break;
                                 }
@@ -79,7 +79,7 @@ namespace rf.SubModules
             catch (System.Security.SecurityException) { }
             catch (Exception) { }
 
-            return finded;
+            return found;
         }
 
         protected void ProcessShellFolder(String keyPath)

@@ -24,15 +24,14 @@ namespace rf.SubModules
                 // Only the root is checked for read access; each service key is checked for write
                 // access separately.
                 if (rights.canReadKey()) { // !! на полный доступ не проверяем — нужно только читать ключи
-                    // The variable name refers to fonts but the key is the services list.
-                    using (RegistryKey fontsKey = _mKeyRoot.OpenSubKey(_sHKLMHive, false))
+                    using (RegistryKey servicesKey = _mKeyRoot.OpenSubKey(_sHKLMHive, false))
                     {
-                        if (fontsKey != null)
+                        if (servicesKey != null)
                         {
-                            rights = new UserAccessRights(fontsKey);
+                            rights = new UserAccessRights(servicesKey);
                             if (rights.canReadKey() && rights.canEnumerateSubKeys())
                             {
-                                String[] subkeys = fontsKey.GetSubKeyNames();
+                                String[] subkeys = servicesKey.GetSubKeyNames();
                                 CalculateProgress(subkeys.Length, 100);
                                 foreach (String subkey in subkeys)
                                 {

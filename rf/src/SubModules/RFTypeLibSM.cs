@@ -47,14 +47,14 @@ namespace rf.SubModules
                                     // interfaces with hkcrProgress 100 give 50, so one step every 50
                                     // keys; small lists still use at least 1 so the modulo never
                                     // divides by zero.
-                                    int startValue = Math.Max(1, subKeys.Length / (hkcrProgress));
+                                    int keysPerStep = Math.Max(1, subKeys.Length / hkcrProgress);
                                     for (int j = 0; j < subKeys.Length; j++)
                                     {
                                         this.CheckStopped();
 
                                         this.ProcessKeyForTypeLib(_HKCR[i] + @"\" + subKeys[j]);
 
-                                        if ((j + 1) % startValue == 0)
+                                        if ((j + 1) % keysPerStep == 0)
                                         {
                                             this.UpdateProgress(0);
                                         }

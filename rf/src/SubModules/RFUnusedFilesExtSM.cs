@@ -28,13 +28,13 @@ namespace rf.SubModules
         {
             // Must run first: it fills the set of HKCR extensions that the second phase compares
             // against.
-            this.FindEmtyExtensionSubkeys();
+            this.FindEmptyExtensionSubkeys();
             this.UpdateProgress(0);
             this.FindLostExtensionSubkeys();
             this.UpdateProgress(0);
         }
 
-        private void FindEmtyExtensionSubkeys()
+        private void FindEmptyExtensionSubkeys()
         {
             RegistryKey root = Registry.ClassesRoot;
             RegistryKey hkcrKey = root;
@@ -54,7 +54,7 @@ namespace rf.SubModules
 						// extensions still enter the set.
 						try
 						{
-							if (this.GetRecursivellyValuesCount(hkcrKey, subkey) == 0)
+							if (this.GetRecursiveValuesCount(hkcrKey, subkey) == 0)
 							{
 								this.ValueForDelete(root, subkey, null, null, RegistryValueKind.Unknown);
 							}
@@ -102,7 +102,7 @@ namespace rf.SubModules
         /// Returns 0 only when no value exists in the whole subtree; stops at the first value
         /// found.
         /// </summary>
-        private int GetRecursivellyValuesCount(RegistryKey root, String subkey)
+        private int GetRecursiveValuesCount(RegistryKey root, String subkey)
         {
             int count = 0;
 
@@ -127,7 +127,7 @@ namespace rf.SubModules
                                     foreach (String subk in subkeys)
                                     {
                                         this.CheckStopped();
-                                        count += this.GetRecursivellyValuesCount(key, subk);
+                                        count += this.GetRecursiveValuesCount(key, subk);
                                         if (count > 0)
                                         {
                                             break;
