@@ -29,14 +29,13 @@ namespace rf.SubModules
         /// </summary>
         protected override void StartAnalyze()
         {
-            RegistryKey rkRoot = _rkRoot;
             CheckStopped();
-            UserAccessRights uar = new UserAccessRights(rkRoot);
+            UserAccessRights uar = new UserAccessRights(_rkRoot);
             if (uar.canReadKey() && uar.canEnumerateSubKeys())
             {
                 try
                 {
-                    string[] subKeys = rkRoot.GetSubKeyNames();
+                    string[] subKeys = _rkRoot.GetSubKeyNames();
 
                     mProgressDelta = 1;
                     // One percent per Length/100 keys: with 5000 keys, progress rises by 1 every

@@ -69,9 +69,7 @@ namespace rf.SubModules
         private static string GetFontsFolder()
         {
             DirectoryInfo winDir = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System));
-            string fontsFolder = Path.Combine(winDir.FullName, "Fonts");
-
-            return fontsFolder;
+            return Path.Combine(winDir.FullName, "Fonts");
         }
     }
 }

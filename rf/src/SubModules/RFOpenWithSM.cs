@@ -15,11 +15,10 @@ namespace rf.SubModules
 
         protected override void StartAnalyze()
         {
-            RegistryKey root = _rkRoot;
-            UserAccessRights rights = new UserAccessRights(root);
+            UserAccessRights rights = new UserAccessRights(_rkRoot);
             if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
             {
-                String[] subKeys = root.GetSubKeyNames();
+                String[] subKeys = _rkRoot.GetSubKeyNames();
                 // Every top-level HKCR subkey counts as one progress item across the full 100
                 // percent.
                 CalculateProgress(subKeys.Length, 100);

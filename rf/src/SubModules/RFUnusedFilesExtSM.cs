@@ -37,10 +37,9 @@ namespace rf.SubModules
         private void FindEmptyExtensionSubkeys()
         {
             RegistryKey root = Registry.ClassesRoot;
-            RegistryKey hkcrKey = root;
 			try
 			{
-				String[] subkeys = hkcrKey.GetSubKeyNames();
+				String[] subkeys = root.GetSubKeyNames();
 				foreach (String subkey in subkeys)
 				{
 					this.CheckStopped();
@@ -54,7 +53,7 @@ namespace rf.SubModules
 						// extensions still enter the set.
 						try
 						{
-							if (this.GetRecursiveValuesCount(hkcrKey, subkey) == 0)
+							if (this.GetRecursiveValuesCount(root, subkey) == 0)
 							{
 								this.ValueForDelete(root, subkey, null, null, RegistryValueKind.Unknown);
 							}
