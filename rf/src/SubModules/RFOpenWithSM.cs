@@ -15,11 +15,10 @@ namespace rf.SubModules
 
         protected override void StartAnalyze()
         {
-            RegistryKey root = _rkRoot;
-            UserAccessRights rights = new UserAccessRights(root);
+            UserAccessRights rights = new UserAccessRights(_rkRoot);
             if (rights.canReadKey() && rights.canWriteKey() && rights.canEnumerateSubKeys())
             {
-                String[] subKeys = root.GetSubKeyNames();
+                String[] subKeys = _rkRoot.GetSubKeyNames();
                 // Every top-level HKCR subkey counts as one progress item across the full 100
                 // percent.
                 CalculateProgress(subKeys.Length, 100);
@@ -38,7 +37,7 @@ namespace rf.SubModules
         /// </summary>
         protected Boolean FindShellFolder(String subkey)
         {
-            Boolean finded = false;
+            Boolean found = false;
             try
             {
                 using (RegistryKey key = _rkRoot.OpenSubKey(subkey, false))
@@ -58,16 +57,16 @@ namespace rf.SubModules
                                 if (lowerString.Equals("shell"))
                                 {
                                     this.ProcessShellFolder(subkey + @"\" + skn);
-                                    finded = true;
+                                    found = true;
                                 }
                                 else
                                 {
                                     // A false result from the subtree overwrites the flag and the loop
                                     // continues with the next sibling.
-                                    finded = this.FindShellFolder(subkey + @"\" + skn);
+                                    found = this.FindShellFolder(subkey + @"\" + skn);
                                 }
 
-                                if (finded)
+                                if (found)
                                 {
                                     break;
                                 }
@@ -79,7 +78,7 @@ namespace rf.SubModules
             catch (System.Security.SecurityException) { }
             catch (Exception) { }
 
-            return finded;
+            return found;
         }
 
         protected void ProcessShellFolder(String keyPath)

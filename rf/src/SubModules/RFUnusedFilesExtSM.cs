@@ -28,19 +28,18 @@ namespace rf.SubModules
         {
             // Must run first: it fills the set of HKCR extensions that the second phase compares
             // against.
-            this.FindEmtyExtensionSubkeys();
+            this.FindEmptyExtensionSubkeys();
             this.UpdateProgress(0);
             this.FindLostExtensionSubkeys();
             this.UpdateProgress(0);
         }
 
-        private void FindEmtyExtensionSubkeys()
+        private void FindEmptyExtensionSubkeys()
         {
             RegistryKey root = Registry.ClassesRoot;
-            RegistryKey hkcrKey = root;
 			try
 			{
-				String[] subkeys = hkcrKey.GetSubKeyNames();
+				String[] subkeys = root.GetSubKeyNames();
 				foreach (String subkey in subkeys)
 				{
 					this.CheckStopped();
@@ -54,7 +53,7 @@ namespace rf.SubModules
 						// extensions still enter the set.
 						try
 						{
-							if (this.GetRecursivellyValuesCount(hkcrKey, subkey) == 0)
+							if (this.GetRecursiveValuesCount(root, subkey) == 0)
 							{
 								this.ValueForDelete(root, subkey, null, null, RegistryValueKind.Unknown);
 							}
@@ -102,7 +101,7 @@ namespace rf.SubModules
         /// Returns 0 only when no value exists in the whole subtree; stops at the first value
         /// found.
         /// </summary>
-        private int GetRecursivellyValuesCount(RegistryKey root, String subkey)
+        private int GetRecursiveValuesCount(RegistryKey root, String subkey)
         {
             int count = 0;
 
@@ -127,7 +126,7 @@ namespace rf.SubModules
                                     foreach (String subk in subkeys)
                                     {
                                         this.CheckStopped();
-                                        count += this.GetRecursivellyValuesCount(key, subk);
+                                        count += this.GetRecursiveValuesCount(key, subk);
                                         if (count > 0)
                                         {
                                             break;
