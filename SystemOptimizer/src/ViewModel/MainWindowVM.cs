@@ -306,8 +306,8 @@ namespace SystemOptimizer.ViewModel
 
                 if (regEngine.IsExipired())
                 {
-                    var licenseNotificaitionDialogService = new LicenseNotificaitionDialogService();
-                    licenseNotificaitionDialogService.ShowDialog(new LicenseNotificationWindowVM
+                    var licenseNotificationDialogService = new LicenseNotificationDialogService();
+                    licenseNotificationDialogService.ShowDialog(new LicenseNotificationWindowVM
                     {
                         LicenseExpiredVisibility = Visibility.Visible,
                         RegistrationVM = RegistrationState,
@@ -322,7 +322,7 @@ namespace SystemOptimizer.ViewModel
                 // expiry date is known, so no warning is shown.
                 if (licenseExpDays != null && licenseExpDays <= 5)
                 {
-                    var service = new LicenseNotificaitionDialogService();
+                    var service = new LicenseNotificationDialogService();
                     service.ShowDialog(new LicenseNotificationWindowVM
                     {
                         LicenseAboutToExpireVisibility = Visibility.Visible,

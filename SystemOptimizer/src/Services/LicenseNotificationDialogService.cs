@@ -4,7 +4,7 @@ using SystemOptimizer.Windows;
 
 namespace SystemOptimizer.Services
 {
-    public class LicenseNotificaitionDialogService : IDialogService<LicenseNotificationWindowVM>
+    public class LicenseNotificationDialogService : IDialogService<LicenseNotificationWindowVM>
     {
         public bool? ShowDialog()
         {
