@@ -36,7 +36,7 @@ namespace SystemOptimizer.Tests
             var report = new ReportModuleInfo("m");
             report.AddCategoryInfo("c", 100);
             report.AddCategoryInfo("c", 50, 3);
-            ReportCategoryInfo category = report.ListCategores["c"];
+            ReportCategoryInfo category = report.ListCategories["c"];
             Assert.Equal(4, category.ItemsCount);
             Assert.Equal(150, category.Size);
         }

@@ -36,7 +36,7 @@ namespace SystemOptimizer
             rp.LogError((Exception)une.ExceptionObject, true);
         }
 
-        private void InstallExaptionHandler()
+        private void InstallExceptionHandler()
         {
             AppDomain.CurrentDomain.UnhandledException += ApplicationThreadException;
         }
@@ -50,7 +50,7 @@ namespace SystemOptimizer
             var eventWaitHandle = NamedEvents.OpenOrCreate("SystemOptimizerListener", false, EventResetMode.ManualReset);
             // When a copy is already running, this one exits and sets the event so the running
             // copy shows its main window.
-            if (RunOnlyOneClass.ChekRunProgramm("SystemOptimizer"))
+            if (RunOnlyOneClass.CheckRunProgram("SystemOptimizer"))
             {
                 Current.Shutdown();
                 eventWaitHandle.Set();
@@ -63,7 +63,7 @@ namespace SystemOptimizer
             // this order must stay.
             tr.Start(new object[] { eventWaitHandle, Dispatcher });
             //устанвливаем перехватчик exception
-            InstallExaptionHandler();
+            InstallExceptionHandler();
 
             // The thread language is set first because the culture read next picks the resource
             // file.

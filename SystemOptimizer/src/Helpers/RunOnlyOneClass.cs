@@ -10,7 +10,7 @@ namespace SystemOptimizer.Helpers
         /// <summary>
         /// True when another process already runs under this name.
         /// </summary>
-        public static bool ChekRunProgramm(string name)
+        public static bool CheckRunProgram(string name)
         {
             bool createdNew;
             var mutex = new Mutex(true, name, out createdNew);

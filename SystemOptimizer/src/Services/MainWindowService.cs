@@ -112,7 +112,7 @@ namespace SystemOptimizer.Services
             var healthState = GetHealthForModule((int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount));
             var moduleLastScan = moduleInfo.LastScan;
             var regVersion = typeof(RegistryFixer).Assembly.GetName().Version;
-            var frcVesion = typeof(FileRegistryCleaner).Assembly.GetName().Version;
+            var frcVersion = typeof(FileRegistryCleaner).Assembly.GetName().Version;
 
             switch (moduleInfo.ModuleType)
             {
@@ -126,13 +126,13 @@ namespace SystemOptimizer.Services
                     _mainWindowVM.RegistryFixerModuleInfo.LastScan = moduleLastScan;
                     break;
                 case ModuleType.DiskCleaner:
-                    _mainWindowVM.DiskCleanerModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVesion.Major, frcVesion.Minor);
+                    _mainWindowVM.DiskCleanerModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVersion.Major, frcVersion.Minor);
                     _mainWindowVM.DiskCleanerModuleInfo.ModuleHealth.State = healthState;
                     _mainWindowVM.DiskCleanerModuleInfo.FoundIssuesCount = issueCount;
                     _mainWindowVM.DiskCleanerModuleInfo.LastScan = moduleLastScan;
                     break;
                 case ModuleType.PrivacySweeper:
-                    _mainWindowVM.PrivacySweeperModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVesion.Major, frcVesion.Minor);
+                    _mainWindowVM.PrivacySweeperModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVersion.Major, frcVersion.Minor);
                     _mainWindowVM.PrivacySweeperModuleInfo.ModuleHealth.State = healthState;
                     _mainWindowVM.PrivacySweeperModuleInfo.FoundIssuesCount = issueCount;
                     _mainWindowVM.PrivacySweeperModuleInfo.LastScan = moduleLastScan;
@@ -178,11 +178,11 @@ namespace SystemOptimizer.Services
             // The resource string must hold a {0} placeholder for the core count. It is the
             // logical processor count.
             var cores = " (" + string.Format(System.Windows.Application.Current.FindResource("MainWindow_CoreWord") as string, Environment.ProcessorCount) + ")";
-            var processorInfo = GetProcessorDescriprion() + cores;
+            var processorInfo = GetProcessorDescription() + cores;
             return processorInfo;
         }
 
-        private static string GetProcessorDescriprion()
+        private static string GetProcessorDescription()
         {
             var root = Registry.LocalMachine;
             // Only the first processor key is read. If the key is missing, OpenSubKey returns null

@@ -86,10 +86,10 @@ namespace SystemOptimizer.ViewModelController
             SetPreScanState();
             ViewModel.MainWindow.Service.FillForm(true);
 
-            ShowAllertWindowAsync();
+            ShowAlertWindowAsync();
         }
 
-        protected void ShowAllertWindowAsync()
+        protected void ShowAlertWindowAsync()
         {
             DispatcherHelper.UIDispatcher.BeginInvoke(new Action(() =>
                 {
@@ -124,7 +124,7 @@ namespace SystemOptimizer.ViewModelController
             SetPreScanState();
             ViewModel.MainWindow.Service.FillForm(true);
 
-            ShowAllertWindowAsync();
+            ShowAlertWindowAsync();
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace SystemOptimizer.Logic.Cleaner
     /// </summary>
     public class ReportModuleInfo
     {
-        public Dictionary<string, ReportCategoryInfo> ListCategores;
+        public Dictionary<string, ReportCategoryInfo> ListCategories;
 
         public string ModuleName { get; set; }
         public long TotalItems { get; set; }
@@ -21,18 +21,18 @@ namespace SystemOptimizer.Logic.Cleaner
 
         public void AddCategoryInfo(string categoryName, long size, long itemsCount = 1)
         {
-            // Created on the first add, so ListCategores stays null for a module that never had a
+            // Created on the first add, so ListCategories stays null for a module that never had a
             // category added.
-            if (ListCategores == null)
+            if (ListCategories == null)
             {
-                ListCategores = new Dictionary<string, ReportCategoryInfo>();
+                ListCategories = new Dictionary<string, ReportCategoryInfo>();
             }
 
             ReportCategoryInfo reportCategoryInfo = null;
 
             // Lookup uses the default string comparer, so names that differ only in case become
             // separate categories.
-            if (ListCategores.TryGetValue(categoryName, out reportCategoryInfo))
+            if (ListCategories.TryGetValue(categoryName, out reportCategoryInfo))
             {
                 reportCategoryInfo.ItemsCount += itemsCount;
                 reportCategoryInfo.Size += size;
@@ -40,7 +40,7 @@ namespace SystemOptimizer.Logic.Cleaner
             else
             {
                 reportCategoryInfo = new ReportCategoryInfo(categoryName,  size,itemsCount);
-                ListCategores.Add(categoryName,reportCategoryInfo);
+                ListCategories.Add(categoryName,reportCategoryInfo);
             }
             
             TotalItems += itemsCount;

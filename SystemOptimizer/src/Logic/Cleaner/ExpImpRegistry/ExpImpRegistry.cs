@@ -90,9 +90,9 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
             // A module whose info has no ListIssues adds nothing to the backup.
             List<CategoryListIssues> categoryListIssueses = module.GetModuleInfo2().ListIssues;
             if (categoryListIssueses != null)
-                foreach (var catIsssue in categoryListIssueses)
+                foreach (var catIssue in categoryListIssueses)
                 {
-                    BackupModuleRegistryIssues(catIsssue);
+                    BackupModuleRegistryIssues(catIssue);
                 }
         }
 
