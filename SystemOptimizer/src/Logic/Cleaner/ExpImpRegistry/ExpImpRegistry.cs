@@ -79,10 +79,10 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
 
         public void RestoreBackup(string fileName)
         {
-            xmlReader xmlWriter = new xmlReader();
+            xmlReader reader = new xmlReader();
             xmlRegistry registry = new xmlRegistry();
 
-            registry.loadAsXml(xmlWriter, fileName);
+            registry.loadAsXml(reader, fileName);
         }
 
         private void BackupModuleRegistryIssues(IModule module)
