@@ -52,7 +52,7 @@ namespace SystemOptimizer.ViewModelController
         public static void StopScan()
         {
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;
-            Analytics.AddEvent(EventTypes.ScanningFinished, 1, null);
+            Analytics.AddEvent(EventTypes.ScanningFinished, (int) FinishedParams.ByPressingStop, null);
 
             Scanner.Stop();
         }
@@ -81,7 +81,7 @@ namespace SystemOptimizer.ViewModelController
             Options.CanBeKilled = true;
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;
 
-            Analytics.AddEvent(EventTypes.ScanningFinished, 2, null);
+            Analytics.AddEvent(EventTypes.ScanningFinished, (int) FinishedParams.CompletellyFinished, null);
 
             SetPreScanState();
             ViewModel.MainWindow.Service.FillForm(true);
@@ -93,7 +93,7 @@ namespace SystemOptimizer.ViewModelController
         {
             DispatcherHelper.UIDispatcher.BeginInvoke(new Action(() =>
                 {
-                    ViewModel.CloseCommand.Execute((null));
+                    ViewModel.CloseCommand.Execute(null);
 
                     if (ViewModel.Issues.Count == 0)
                     {
