@@ -132,8 +132,7 @@ namespace SystemOptimizer
 
             public static TTest GetTest()
             {
-                TTest ret = null;
-                return ret;
+                return null;
             }
 
             public void foo()

@@ -107,7 +107,6 @@ namespace SystemOptimizer.Services
         {
             var moduleInfo = new ModuleInfo2(moduleType);
             var issueCount = (int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount);
-            var insue = moduleInfo.ModuleVersion;
             // A count of -1 or below gives Unknown health.
             var healthState = GetHealthForModule((int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount));
             var moduleLastScan = moduleInfo.LastScan;
@@ -169,7 +168,7 @@ namespace SystemOptimizer.Services
             var diskCleanerHealth = _mainWindowVM.DiskCleanerModuleInfo.ModuleHealth.State;
             var privacySweeperHealth = _mainWindowVM.PrivacySweeperModuleInfo.ModuleHealth.State;
             var pcHealth = (PCHealthState) Math.Min((int) regFixerHealth, (int) diskCleanerHealth);
-            pcHealth = ((PCHealthState) Math.Min((int) pcHealth, (int) privacySweeperHealth));
+            pcHealth = (PCHealthState) Math.Min((int) pcHealth, (int) privacySweeperHealth);
             return pcHealth;
         }
 
@@ -178,8 +177,7 @@ namespace SystemOptimizer.Services
             // The resource string must hold a {0} placeholder for the core count. It is the
             // logical processor count.
             var cores = " (" + string.Format(System.Windows.Application.Current.FindResource("MainWindow_CoreWord") as string, Environment.ProcessorCount) + ")";
-            var processorInfo = GetProcessorDescription() + cores;
-            return processorInfo;
+            return GetProcessorDescription() + cores;
         }
 
         private static string GetProcessorDescription()
@@ -198,8 +196,7 @@ namespace SystemOptimizer.Services
             var total = new ComputerInfo().TotalPhysicalMemory;
             // Bytes are converted to whole megabytes by integer division. For example, 8589934592
             // bytes gives 8192.
-            var ram = string.Format("{0} {1} {2}", (total / 1024 / 1024), System.Windows.Application.Current.FindResource("CommonResources_Mb") as string, System.Windows.Application.Current.FindResource("MainWindow_RamWord") as string);
-            return ram;
+            return string.Format("{0} {1} {2}", (total / 1024 / 1024), System.Windows.Application.Current.FindResource("CommonResources_Mb") as string, System.Windows.Application.Current.FindResource("MainWindow_RamWord") as string);
         }
 
         /// <summary>

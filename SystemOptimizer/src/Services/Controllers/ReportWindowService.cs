@@ -7,8 +7,6 @@ using ModuleType = intfs.ModuleType;
 using EObjectType = intfs.EObjectType;
 
 using ModuleInfo = intfs.ModuleInfo2;
-using CategoryParamName = intfs.ModuleParam;
-using CategoryParamValue = System.Int64;
 
 using SystemOptimizer.ViewModel;
 using SystemOptimizer.Helpers;
@@ -94,7 +92,7 @@ namespace SystemOptimizer.Services.Controllers {
 
             ModuleInfoVM moduleInfoVM = new ModuleInfoVM(mt);
             moduleInfoVM.FoundIssuesCount = 0;
-            CategoryParamValue commonCategoryParam;
+            long commonCategoryParam;
             CategoryInfoVM catVM;
             foreach (intfs.CategoryListIssues cat in moduleInfo.ListIssues) {
                 commonCategoryParam = cat.GetCategoryParamValue(intfs.ModuleParam.IssuesCount);

@@ -73,8 +73,7 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
 
         public List<string> GetFilesList()
         {
-            List<string> lstFiles = new List<string>(DirectoryExtensions.EnumerateFiles(Options.GetRegistryBackupFolder()));
-            return lstFiles;
+            return new List<string>(DirectoryExtensions.EnumerateFiles(Options.GetRegistryBackupFolder()));
         }
 
         public void RestoreBackup(string fileName)
