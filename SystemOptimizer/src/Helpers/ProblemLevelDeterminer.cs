@@ -7,8 +7,8 @@ namespace SystemOptimizer.Helpers
     {
         /// <summary>
         /// Returns the worse of the issue grade and the size grade. This relies on ProblemLevel
-        /// values growing with severity. For example, a category with 12 issues (Level_3) and 8 MB
-        /// (Level_1) gets Level_3.
+        /// values growing with severity. For example, a category with 12 issues (Medium) and 8 MB
+        /// (Lowest) gets Medium.
         /// </summary>
         public static intfs.ProblemLevel GetProblemLevel(Domain domain, int issues, long size)
         {
@@ -26,7 +26,7 @@ namespace SystemOptimizer.Helpers
 
         /// <summary>
         /// Each bound is an inclusive upper limit. For example, with the category thresholds, 5
-        /// issues is Level_1, 6 is Level_2 and 41 is Level_5. A negative count yields 0, meaning no
+        /// issues is Lowest, 6 is Low and 41 is Highest. A negative count yields 0, meaning no
         /// level.
         /// </summary>
         public static intfs.ProblemLevel GetProblemLevelForIssues(Domain domain, int issues)
@@ -63,7 +63,7 @@ namespace SystemOptimizer.Helpers
 
         /// <summary>
         /// Thresholds are in megabytes, so each one is multiplied by 1048576 before comparing. With
-        /// the category thresholds, 10 MB exactly is Level_1. Anything above 100 MB is Level_5. A
+        /// the category thresholds, 10 MB exactly is Lowest. Anything above 100 MB is Highest. A
         /// negative size yields 0.
         /// </summary>
         public static intfs.ProblemLevel GetProblemLevelForSize(Domain domain, long size)
@@ -101,8 +101,8 @@ namespace SystemOptimizer.Helpers
         #region Private data members
 
         /// <summary>
-        /// Each array holds four ascending upper bounds for Level_1 to Level_4; anything above the
-        /// last bound is Level_5. The size arrays are in megabytes. The largest product, 125 *
+        /// Each array holds four ascending upper bounds for Lowest to High; anything above the
+        /// last bound is Highest. The size arrays are in megabytes. The largest product, 125 *
         /// 1048576 = 131072000, still fits in int.
         /// </summary>
         private static int[] _sArrIssuesCountForCategoryThreshold = new int[] { 5, 10, 20, 40 };
