@@ -107,12 +107,11 @@ namespace SystemOptimizer.Services
         {
             var moduleInfo = new ModuleInfo2(moduleType);
             var issueCount = (int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount);
-            var insue = moduleInfo.ModuleVersion;
             // A count of -1 or below gives Unknown health.
             var healthState = GetHealthForModule((int)moduleInfo.GetModuleParamValue(ModuleParam.IssuesCount));
             var moduleLastScan = moduleInfo.LastScan;
             var regVersion = typeof(RegistryFixer).Assembly.GetName().Version;
-            var frcVesion = typeof(FileRegistryCleaner).Assembly.GetName().Version;
+            var frcVersion = typeof(FileRegistryCleaner).Assembly.GetName().Version;
 
             switch (moduleInfo.ModuleType)
             {
@@ -126,13 +125,13 @@ namespace SystemOptimizer.Services
                     _mainWindowVM.RegistryFixerModuleInfo.LastScan = moduleLastScan;
                     break;
                 case ModuleType.DiskCleaner:
-                    _mainWindowVM.DiskCleanerModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVesion.Major, frcVesion.Minor);
+                    _mainWindowVM.DiskCleanerModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVersion.Major, frcVersion.Minor);
                     _mainWindowVM.DiskCleanerModuleInfo.ModuleHealth.State = healthState;
                     _mainWindowVM.DiskCleanerModuleInfo.FoundIssuesCount = issueCount;
                     _mainWindowVM.DiskCleanerModuleInfo.LastScan = moduleLastScan;
                     break;
                 case ModuleType.PrivacySweeper:
-                    _mainWindowVM.PrivacySweeperModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVesion.Major, frcVesion.Minor);
+                    _mainWindowVM.PrivacySweeperModuleInfo.ModuleVersion = string.Format("{0}.{1}", frcVersion.Major, frcVersion.Minor);
                     _mainWindowVM.PrivacySweeperModuleInfo.ModuleHealth.State = healthState;
                     _mainWindowVM.PrivacySweeperModuleInfo.FoundIssuesCount = issueCount;
                     _mainWindowVM.PrivacySweeperModuleInfo.LastScan = moduleLastScan;
@@ -169,7 +168,7 @@ namespace SystemOptimizer.Services
             var diskCleanerHealth = _mainWindowVM.DiskCleanerModuleInfo.ModuleHealth.State;
             var privacySweeperHealth = _mainWindowVM.PrivacySweeperModuleInfo.ModuleHealth.State;
             var pcHealth = (PCHealthState) Math.Min((int) regFixerHealth, (int) diskCleanerHealth);
-            pcHealth = ((PCHealthState) Math.Min((int) pcHealth, (int) privacySweeperHealth));
+            pcHealth = (PCHealthState) Math.Min((int) pcHealth, (int) privacySweeperHealth);
             return pcHealth;
         }
 
@@ -178,11 +177,10 @@ namespace SystemOptimizer.Services
             // The resource string must hold a {0} placeholder for the core count. It is the
             // logical processor count.
             var cores = " (" + string.Format(System.Windows.Application.Current.FindResource("MainWindow_CoreWord") as string, Environment.ProcessorCount) + ")";
-            var processorInfo = GetProcessorDescriprion() + cores;
-            return processorInfo;
+            return GetProcessorDescription() + cores;
         }
 
-        private static string GetProcessorDescriprion()
+        private static string GetProcessorDescription()
         {
             var root = Registry.LocalMachine;
             // Only the first processor key is read. If the key is missing, OpenSubKey returns null
@@ -198,8 +196,7 @@ namespace SystemOptimizer.Services
             var total = new ComputerInfo().TotalPhysicalMemory;
             // Bytes are converted to whole megabytes by integer division. For example, 8589934592
             // bytes gives 8192.
-            var ram = string.Format("{0} {1} {2}", (total / 1024 / 1024), System.Windows.Application.Current.FindResource("CommonResources_Mb") as string, System.Windows.Application.Current.FindResource("MainWindow_RamWord") as string);
-            return ram;
+            return string.Format("{0} {1} {2}", (total / 1024 / 1024), System.Windows.Application.Current.FindResource("CommonResources_Mb") as string, System.Windows.Application.Current.FindResource("MainWindow_RamWord") as string);
         }
 
         /// <summary>

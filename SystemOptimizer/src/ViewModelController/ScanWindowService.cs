@@ -52,7 +52,7 @@ namespace SystemOptimizer.ViewModelController
         public static void StopScan()
         {
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;
-            Analytics.AddEvent(EventTypes.ScanningFinished, 1, null);
+            Analytics.AddEvent(EventTypes.ScanningFinished, (int) FinishedParams.ByPressingStop, null);
 
             Scanner.Stop();
         }
@@ -81,19 +81,19 @@ namespace SystemOptimizer.ViewModelController
             Options.CanBeKilled = true;
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;
 
-            Analytics.AddEvent(EventTypes.ScanningFinished, 2, null);
+            Analytics.AddEvent(EventTypes.ScanningFinished, (int) FinishedParams.CompletellyFinished, null);
 
             SetPreScanState();
             ViewModel.MainWindow.Service.FillForm(true);
 
-            ShowAllertWindowAsync();
+            ShowAlertWindowAsync();
         }
 
-        protected void ShowAllertWindowAsync()
+        protected void ShowAlertWindowAsync()
         {
             DispatcherHelper.UIDispatcher.BeginInvoke(new Action(() =>
                 {
-                    ViewModel.CloseCommand.Execute((null));
+                    ViewModel.CloseCommand.Execute(null);
 
                     if (ViewModel.Issues.Count == 0)
                     {
@@ -124,7 +124,7 @@ namespace SystemOptimizer.ViewModelController
             SetPreScanState();
             ViewModel.MainWindow.Service.FillForm(true);
 
-            ShowAllertWindowAsync();
+            ShowAlertWindowAsync();
         }
 
         /// <summary>

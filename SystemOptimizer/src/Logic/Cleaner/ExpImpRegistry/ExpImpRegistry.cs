@@ -73,16 +73,15 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
 
         public List<string> GetFilesList()
         {
-            List<string> lstFiles = new List<string>(DirectoryExtensions.EnumerateFiles(Options.GetRegistryBackupFolder()));
-            return lstFiles;
+            return new List<string>(DirectoryExtensions.EnumerateFiles(Options.GetRegistryBackupFolder()));
         }
 
         public void RestoreBackup(string fileName)
         {
-            xmlReader xmlWriter = new xmlReader();
+            xmlReader reader = new xmlReader();
             xmlRegistry registry = new xmlRegistry();
 
-            registry.loadAsXml(xmlWriter, fileName);
+            registry.loadAsXml(reader, fileName);
         }
 
         private void BackupModuleRegistryIssues(IModule module)
@@ -90,9 +89,9 @@ namespace SystemOptimizer.Logic.Cleaner.ExpImpRegistry
             // A module whose info has no ListIssues adds nothing to the backup.
             List<CategoryListIssues> categoryListIssueses = module.GetModuleInfo2().ListIssues;
             if (categoryListIssueses != null)
-                foreach (var catIsssue in categoryListIssueses)
+                foreach (var catIssue in categoryListIssueses)
                 {
-                    BackupModuleRegistryIssues(catIsssue);
+                    BackupModuleRegistryIssues(catIssue);
                 }
         }
 
