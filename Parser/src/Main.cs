@@ -121,7 +121,7 @@ namespace Parser
 		{
 			EntrySet entry = new EntrySet();
 			//If the name of the current section contains an *, remove it
-			name = RemoveAsterics(name);
+			name = RemoveAsterisks(name);
 			// A repeated section name replaces the earlier EntrySet, and so does a name that
 			// differs only in its outer asterisks, e.g. "*A*" and "A".
 			Data[name] = entry;
@@ -129,7 +129,7 @@ namespace Parser
 		}
 
 		// Removes surrounding asterics (if any) from the current section name
-		public static String RemoveAsterics (String categoryName)
+		public static String RemoveAsterisks (String categoryName)
 		{
 			String name = categoryName;
 			// Only one asterisk is removed from each end, so "**A" keeps "*A". A lone "*" becomes
