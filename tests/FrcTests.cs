@@ -240,7 +240,7 @@ namespace SystemOptimizer.Tests
             CategoryListIssues found = new CategoryListIssues("x", new List<ObjectForDelete>());
             cleaner.SetModuleCallback(new Recorder());
             foreach (string f in Directory.GetFiles(Dir("TEMP"), "*.tmp"))
-                cleaner.ProccessFile(f, new List<Property> { file, path }, "x", found, false);
+                cleaner.ProcessFile(f, new List<Property> { file, path }, "x", found, false);
             Assert.Empty(found.ListObjectsForDelete);
         }
 

@@ -335,7 +335,7 @@ namespace frc
                         if (IsStopped()) break;
                         counter++;
                         string realPath = prop.GetMiddlePart();
-                        ProccessFileProperty(realPath, prop, excludeListFile, sectionName, catListIssues, checkDefault);
+                        ProcessFileProperty(realPath, prop, excludeListFile, sectionName, catListIssues, checkDefault);
                         totalCalculated++;
                         SetProgress((int)(sectionProgress + percPerSection * totalCalculated / allPropNumber));
                     }
@@ -367,7 +367,7 @@ namespace frc
                     // Returns without a final progress update; StartAnalyse then sets 100.
                     if (IsStopped()) return;
                     counter++;
-                    ProccessRegProperty(prop, excludeListReg, sectionName, catListIssues, checkDefault);
+                    ProcessRegProperty(prop, excludeListReg, sectionName, catListIssues, checkDefault);
                     totalCalculated++;
                     SetProgress((int)(sectionProgress + percPerSection * totalCalculated / allPropNumber));
                 }
@@ -410,8 +410,8 @@ namespace frc
             }));
         }
 
-        //! this function proccesses file key with '*' or recurse feature inside
-        public void ProccessFileProperty(string realPath, Property prop, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault)
+        //! this function processes file key with '*' or recurse feature inside
+        public void ProcessFileProperty(string realPath, Property prop, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault)
         {
             string path = realPath;
             List<string> masks = new List<string>();
@@ -438,7 +438,7 @@ namespace frc
                 }
             }
 
-            ProccessAsteriksFileKeyRecurse("", path, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
+            ProcessAsterisksFileKeyRecurse("", path, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
             // The root directory is reported after its contents, so these items come after its
             // files.
             if (deleteParentIfEmpty) // place remove self logick additionaly
@@ -453,12 +453,12 @@ namespace frc
             }
         }
 
-        public void ProccessAsteriksFileKeyRecurse(string pathProcessed, string pathUnprocessed, List<Property> excludeList, List<string> masks, string sectionName, bool recurseFlag, CategoryListIssues catListIssues, bool checkDefault, bool deleteParentIfEmpty)
+        public void ProcessAsterisksFileKeyRecurse(string pathProcessed, string pathUnprocessed, List<Property> excludeList, List<string> masks, string sectionName, bool recurseFlag, CategoryListIssues catListIssues, bool checkDefault, bool deleteParentIfEmpty)
         {
             int pos = pathUnprocessed.IndexOf("*");
             if (pos < 0)
             {
-                ProccessFileKeyRecurse(pathProcessed + pathUnprocessed, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
+                ProcessFileKeyRecurse(pathProcessed + pathUnprocessed, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
                 return;
             }
 
@@ -479,12 +479,12 @@ namespace frc
             IEnumerable<string> iter = frc.DirectoryExtensions.EnumerateDirectories(pathProcessed + unprocessedContinueChunk, fileMask);
             foreach (string str in iter)
             {
-                ProccessAsteriksFileKeyRecurse(str, pathUnprocessed.Substring(endMask + 1), excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
+                ProcessAsterisksFileKeyRecurse(str, pathUnprocessed.Substring(endMask + 1), excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, deleteParentIfEmpty);
             }
         }
 
-        //! This function proccesses simple file name. Meaning that it has no wildcards or directories in path.
-        public void ProccessFile(string f, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool deleteParentIfEmpty)
+        //! This function processes simple file name. Meaning that it has no wildcards or directories in path.
+        public void ProcessFile(string f, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool deleteParentIfEmpty)
         {
             FileInfo fileInfo = new System.IO.FileInfo(f);
             try
@@ -558,12 +558,12 @@ namespace frc
             }
         }
 
-        public void ProccessFileKeyRecurse(string path, List<Property> excludeList, List<string> masks, string sectionName, bool recurseFlag, CategoryListIssues catListIssues, bool checkDefault, bool deleteParentIfEmpty)
+        public void ProcessFileKeyRecurse(string path, List<Property> excludeList, List<string> masks, string sectionName, bool recurseFlag, CategoryListIssues catListIssues, bool checkDefault, bool deleteParentIfEmpty)
         {
             // No masks means the path names a single file, not a directory.
             if (masks.Count == 0) 
             {
-                ProccessFile(path, excludeList, sectionName, catListIssues, deleteParentIfEmpty);
+                ProcessFile(path, excludeList, sectionName, catListIssues, deleteParentIfEmpty);
                 return;
             }
             for (int i = 0; i < masks.Count; ++i)
@@ -587,7 +587,7 @@ namespace frc
                         if (IsStopped()) 
 							break;
 
-                        ProccessFile(f, excludeList, sectionName, catListIssues, deleteParentIfEmpty);
+                        ProcessFile(f, excludeList, sectionName, catListIssues, deleteParentIfEmpty);
                     }
                 }
             }
@@ -610,7 +610,7 @@ namespace frc
                             catListIssues.Add(item);
                         }
 
-                        ProccessFileKeyRecurse(dirToDelete, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, true);
+                        ProcessFileKeyRecurse(dirToDelete, excludeList, masks, sectionName, recurseFlag, catListIssues, checkDefault, true);
                     }
                 }
                 catch (UnauthorizedAccessException )
@@ -655,7 +655,7 @@ namespace frc
             return pListFound;
         }
 
-        public void ProccessRegProperty(Property prop, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault)
+        public void ProcessRegProperty(Property prop, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault)
         {
             string path = prop.GetMiddlePart();
             RegistryKey regKey = ProcessShortRegName(ref path);
@@ -683,16 +683,16 @@ namespace frc
                     }
                     else
                     {
-                        _sLogger.Warn("Registry key or value" + path + valueName + " not found! (Function ProccessRegProperty)");
+                        _sLogger.Warn("Registry key or value" + path + valueName + " not found! (Function ProcessRegProperty)");
                     }
                 }
                 catch (System.IO.IOException e)
                 {
-                    _sLogger.Error("Processing ProccessRegProperty function for stand alone registry value: Error = " + e.Message + " Path: " + path + " ValueName=" + valueName);
+                    _sLogger.Error("Processing ProcessRegProperty function for stand alone registry value: Error = " + e.Message + " Path: " + path + " ValueName=" + valueName);
                 }
                 catch (System.Security.SecurityException e)
                 {
-                    _sLogger.Error("Processing ProccessRegProperty function for stand alone registry value: Error = " + e.Message + " Path: " + path + " ValueName=" + valueName);
+                    _sLogger.Error("Processing ProcessRegProperty function for stand alone registry value: Error = " + e.Message + " Path: " + path + " ValueName=" + valueName);
                 }
 
                 return;
@@ -704,11 +704,11 @@ namespace frc
             
 
 
-            ProccessRegPropertyRecurse(regKey, path, excludeList, sectionName, catListIssues, checkDefault, false);
+            ProcessRegPropertyRecurse(regKey, path, excludeList, sectionName, catListIssues, checkDefault, false);
 
         }
 
-        public void ProccessRegPropertyRecurse(RegistryKey rKey, string pathInKey, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault, bool DeleteParentIfEmpty)
+        public void ProcessRegPropertyRecurse(RegistryKey rKey, string pathInKey, List<Property> excludeList, string sectionName, CategoryListIssues catListIssues, bool checkDefault, bool DeleteParentIfEmpty)
         {
             try
             {
@@ -759,7 +759,7 @@ namespace frc
 
                     // Children are added with the remove-parent flag, and any error while listing
                     // them is ignored.
-                    ProccessRegPropertyRecurse(rKey, name, excludeList, sectionName, catListIssues, true, true);
+                    ProcessRegPropertyRecurse(rKey, name, excludeList, sectionName, catListIssues, true, true);
                 }
             }
             catch (Exception )
