@@ -299,9 +299,9 @@ namespace intfs
         /// File names are resolved next to the entry executable; a type not listed falls back to
         /// "abc.lst".
         /// </summary>
-        private static readonly string REGISTRYFIXER_ISSUES_FILE_MAME = "rfi.lst";
-        private static readonly string DISKCLEANER_ISSUES_FILE_MAME = "dci.lst";
-        private static readonly string PRIVACYSWEEPER_ISSUES_FILE_MAME = "ps.lst";
+        private static readonly string REGISTRYFIXER_ISSUES_FILE_NAME = "rfi.lst";
+        private static readonly string DISKCLEANER_ISSUES_FILE_NAME = "dci.lst";
+        private static readonly string PRIVACYSWEEPER_ISSUES_FILE_NAME = "ps.lst";
 
         /// <summary>
         /// Not serialized, so a deserialized instance has no type. Load therefore copies only the
@@ -451,15 +451,15 @@ namespace intfs
             string sFileName = "abc.lst";
             if (ModuleType == ModuleType.RegistryFixer)
             {
-                sFileName = REGISTRYFIXER_ISSUES_FILE_MAME;
+                sFileName = REGISTRYFIXER_ISSUES_FILE_NAME;
             }
             else if (ModuleType == ModuleType.DiskCleaner)
             {
-                sFileName = DISKCLEANER_ISSUES_FILE_MAME;
+                sFileName = DISKCLEANER_ISSUES_FILE_NAME;
             }
             else if (ModuleType == ModuleType.PrivacySweeper)
             {
-                sFileName = PRIVACYSWEEPER_ISSUES_FILE_MAME;
+                sFileName = PRIVACYSWEEPER_ISSUES_FILE_NAME;
             }
 
             

@@ -584,10 +584,10 @@ namespace intfs
                 {
                     // GetValueKind throws when the value does not exist; the catch turns that into
                     // null so callers fall back to their defaults.
-                    RegistryValueKind kindyOfValue = rk.GetValueKind(value);
+                    RegistryValueKind kindOfValue = rk.GetValueKind(value);
                     // Only String and ExpandString are returned, so a value of another kind reads
                     // as null, the same as a missing value.
-                    if (kindyOfValue == RegistryValueKind.String || kindyOfValue == RegistryValueKind.ExpandString)
+                    if (kindOfValue == RegistryValueKind.String || kindOfValue == RegistryValueKind.ExpandString)
                     {
                         val = (string)rk.GetValue(value);
                     }
