@@ -24,7 +24,7 @@ namespace SystemOptimizer.Tests
             public void SetCurrentOperation(string operation) { }
             public void NewIssue(string strCategory, int size) { Issues.Add(strCategory + ":" + size); }
             public void ModuleAnalyzingFinished() { Finished++; }
-            public void ModuleAnalyzingStoped() { }
+            public void ModuleAnalyzingStopped() { }
             public void ObjectLocked(string fullExePathOfLockingProcess, string sectionName) { }
         }
 

@@ -21,7 +21,7 @@ namespace SystemOptimizer.Tests
         public void SetCurrentOperation(string operation) { }
         public void NewIssue(string strCategory, int size) { Issues.Add(strCategory); OnIssue?.Invoke(strCategory); }
         public void ModuleAnalyzingFinished() { Finished++; }
-        public void ModuleAnalyzingStoped() { Stopped++; }
+        public void ModuleAnalyzingStopped() { Stopped++; }
         public void ObjectLocked(string fullExePathOfLockingProcess, string sectionName) { }
     }
 

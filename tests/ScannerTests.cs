@@ -31,11 +31,11 @@ namespace SystemOptimizer.Tests
         public void SetTotalSize(long size) { TotalSize = size; }
         public int AddNewIssue(ModuleType moduleType, string categoryName, long size, bool checkthread) { Issues.Add(moduleType + "|" + categoryName + "|" + size); return 0; }
         public void ScanFinished() { Finished++; Done.Set(); }
-        public void ScanStoped() { Stopped++; Done.Set(); }
+        public void ScanStopped() { Stopped++; Done.Set(); }
         public void IssueFixed(ModuleType moduleType, string strCategory, long size) { Fixed.Add(moduleType + "|" + strCategory + "|" + size); OnFixed?.Invoke(); }
         public void IssueFixedError(ModuleType moduleType, string strCategory) { Errors.Add(moduleType + "|" + strCategory); }
         public void CleanupFinished() { Finished++; Done.Set(); }
-        public void CleanupStoped() { Stopped++; Done.Set(); }
+        public void CleanupStopped() { Stopped++; Done.Set(); }
 
         public void Wait() { Assert.True(Done.WaitOne(TimeSpan.FromMinutes(3))); }
     }

@@ -115,7 +115,7 @@ namespace frc
                     _mCallback.SetCurrentOperation(sectionName);
 
                     // Checked only for enabled sections; a stop still ends with
-                    // ModuleAnalyzingStoped.
+                    // ModuleAnalyzingStopped.
                     if (IsStopped())
                         break;
                     ProcessSection(ParsedFile.GetSectionEntrySet(sectionName), sectionName, options[sectionName], percentPriSection);
@@ -126,7 +126,7 @@ namespace frc
             SetProgress(100);
             _moduleInfo2.Save();
             if (IsStopped())
-                _mCallback.ModuleAnalyzingStoped();
+                _mCallback.ModuleAnalyzingStopped();
             else
                 _mCallback.ModuleAnalyzingFinished();
 

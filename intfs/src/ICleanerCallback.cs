@@ -13,6 +13,6 @@ namespace intfs
         void ChangeModule(ModuleType moduleType);
         void ChangeOperation(string moduleOperation);
         void CleanupFinished();
-        void CleanupStoped();
+        void CleanupStopped();
     }
 }

@@ -35,7 +35,7 @@ namespace intfs
         void NewIssue(string strCategory, int size);
 
         void ModuleAnalyzingFinished();
-        void ModuleAnalyzingStoped();
+        void ModuleAnalyzingStopped();
 
         /// <summary>
         /// Reports the executable path of the process locking an object, with the section name.

@@ -184,7 +184,7 @@ namespace rf
             
             if (this.IsStopped())
             {
-                _mCallback.ModuleAnalyzingStoped();
+                _mCallback.ModuleAnalyzingStopped();
             }
             else
             {

@@ -102,7 +102,7 @@ namespace SystemOptimizer.ViewModelController
             Finish();
         }
 
-        public void CleanupStoped()
+        public void CleanupStopped()
         {
             Finish();
         }

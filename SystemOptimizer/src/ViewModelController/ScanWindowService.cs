@@ -116,7 +116,7 @@ namespace SystemOptimizer.ViewModelController
         /// <summary>
         ///     Stop scan, close window
         /// </summary>
-        public void ScanStoped()
+        public void ScanStopped()
         {
             Options.CanBeKilled = true;
             App.MainWindowVm.PCHealth.CurrentAction = OptimizerAction.None;

@@ -100,7 +100,7 @@ namespace SystemOptimizer.Logic.Cleaner
 
             if (_stopped)
             {
-                _callback.CleanupStoped();
+                _callback.CleanupStopped();
             }
             else
             {

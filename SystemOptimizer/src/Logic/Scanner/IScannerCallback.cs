@@ -9,7 +9,7 @@ namespace SystemOptimizer.Logic.Scanner
     public interface IScannerCallback
     {
         void ScanFinished();
-        void ScanStoped();
+        void ScanStopped();
         /// <summary>
         /// можно использоваться отдельно, а можно в пределах модуля
         /// </summary>

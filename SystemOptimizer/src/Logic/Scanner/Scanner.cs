@@ -88,7 +88,7 @@ namespace SystemOptimizer.Logic.Scanner
             }
 
             if (_stopped)
-                _callback.ScanStoped();
+                _callback.ScanStopped();
             else
                 _callback.ScanFinished();
         }
@@ -126,7 +126,7 @@ namespace SystemOptimizer.Logic.Scanner
         {
         }
 
-        public void ModuleAnalyzingStoped()
+        public void ModuleAnalyzingStopped()
         {
         }
 
